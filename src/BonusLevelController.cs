@@ -1,4 +1,4 @@
-using Business;
+using static Business;
 using UnityEngine;
 
 /// <summary>

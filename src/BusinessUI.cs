@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System;
 using System.Diagnostics;
-using PlayFab.Internal;
-using diggerj.live;
 
 public class BusinessUI: MonoBehaviour
 {

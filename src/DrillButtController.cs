@@ -2,7 +2,7 @@ using DG.Tweening;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Business;
+using static Business;
 
 public class DrillButtController : MonoBehaviour 
 {

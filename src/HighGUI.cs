@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Rewired;
-using PlayFab.Internal;
 using PlayFab;
 
 public class HighGUI : MonoBehaviour {
@@ -266,7 +264,7 @@ public class HighGUI : MonoBehaviour {
             gameController.GetLaunchPadTotalTransport(), planetController.GetCurrentPlanetName(gameController.CurrentPlanetId), 
             planetController.GetCurrentPlanetBlowUpLevel(gameController.CurrentPlanetId), new StatsPopup.StateHandler((result) => {
                 switch (result) {
-                    case StatsPopup.Result.Close: {
+                    case StatsPopup.Result.OkButton: {
                             closeStatsPopup = true;
                             break;
                         }
@@ -709,7 +707,7 @@ public class HighGUI : MonoBehaviour {
         // The boost time shown is the shortest remaining duration among active boosters. An empty
         // list leaves it at 0, which shows "No Boosts".
         for (int i = 0; i < gameController.gameState.boosterList.Count; i++) {
-            Booster booster = gameController.gameState.boosterList[i];
+            PlanetInfo.PlanetBooster booster = gameController.gameState.boosterList[i];
 
             if (i == 0)
                 time = booster.boostDuration;

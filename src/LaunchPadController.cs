@@ -80,7 +80,7 @@ public class LaunchPadController : MonoBehaviour
         }
         // This overrides the panel visibility chosen just above, so at level 1 before the
         // BuyMaxMine2 tutorial step the panel stays hidden even when the level is below max.
-        launchPadUpgradePanel.SetActive(launchPadLevel > 1 || GameController.Instance.gameState.tutorialStep >= State.TutorialStep.BuyMaxMine2);
+        launchPadUpgradePanel.SetActive(launchPadLevel > 1 || GameController.Instance.gameState.tutorialStep >= GameController.TutorialStep.BuyMaxMine2);
     }
 
     public float LaunchPadFillerBarAmount

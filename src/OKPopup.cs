@@ -1,7 +1,5 @@
-using TMPro;
 using UnityEngine.UI;
 using UnityEngine;
-using PlayFab.Internal;
 
 /// <summary>
 /// A single-button alert. The button text comes from the caller, and the popup always hides after

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Beltaza420Vr.Scripts.Achievements;
 using monetization;
 using Newtonsoft.Json;
 using PlayFab;
@@ -14,8 +13,6 @@ using UnityEngine.Analytics;
 
 
 using VoxelBusters.NativePlugins;
-using VoxelBusters.NativePlugins.UnitySampleCode;
-using VoxelBusters.RuntimeSerialization;
 using VoxelBusters.Utility;
 
 using Utility = VoxelBusters.Utility.Utility;

@@ -40,7 +40,7 @@ public class PopupService : AbstractService {
     private RootView View {
         get {
             if (rootView == null) {
-                rootView = FindObjectOfType<RootView>();
+                rootView = Object.FindObjectOfType<RootView>();
             }
             return rootView;
         }

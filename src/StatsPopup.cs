@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
-using PlayFab.Internal;
 
 /// <summary>
 /// Lists per-mine profits and planet totals. Each call to Initialize adds items, so call Clear

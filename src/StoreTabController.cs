@@ -67,7 +67,7 @@ public class StoreTabController : MonoBehaviour
         {
             // Booster entries need at least four values: price, time in seconds, income duration
             // and income multiplier, in that order.
-            AddBoostItem(item.Key, item.Value[0], item.Value[1], item.Value[2], item.Value[3]);
+            AddBoostItem((int)item.Key, item.Value[0], item.Value[1], item.Value[2], item.Value[3]);
         }
     }
 
