@@ -1,6 +1,7 @@
 using UnityEngine.UI;
 using UnityEngine;
 
+namespace uiDiggerJTramp {
 /// <summary>
 /// A single-button alert. The button text comes from the caller, and the popup always hides after
 /// reporting OK.
@@ -42,6 +43,14 @@ public class OKPopup : SimpleAnimatedPopup
 
         AudioManager.instance.PlaySound("UI_TextBubble_Foe_01");
     }
+
+    /// <summary>
+    /// The coins-needed popup: coinsNeeded is the number of coins still missing, as text.
+    /// </summary>
+    public void Init(string coinsNeeded)
+    {
+        Initialize("You need " + coinsNeeded + " more coins!", null, "OK");
+    }
     #endregion
 
     #region PRIVATE_METHODS
@@ -59,6 +68,14 @@ public class OKPopup : SimpleAnimatedPopup
 
         Hide();
     }
+
+    private void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            OnOkayButtonClicked();
+        }
+    }
     #endregion
 
     #region UNITY_FUNCTIONS
@@ -67,4 +84,5 @@ public class OKPopup : SimpleAnimatedPopup
         okayButton.onClick.AddListener(OnOkayButtonClicked);
     }
     #endregion
+}
 }

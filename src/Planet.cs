@@ -63,7 +63,7 @@ public class Planet : MonoBehaviour
         GameController.Instance.ResetOdeePosition();
     }
 
-    PlanetInfo.PlanetBooster CreatePlanetBooster(int id)
+    public PlanetInfo.PlanetBooster CreatePlanetBooster(int id)
     {
         // storeItemWithTimes entries hold the booster duration at index 1, and the last value
         // picks the multiplier type.

@@ -33,7 +33,7 @@ namespace UnityEngine
             }
             foreach (GameObject go in Engine.objects.ToArray())
             {
-                if (kept.Contains(go.transform.root.gameObject)) continue;
+                if (kept.Contains(go.transform.root.gameObject) || go.transform.root.gameObject.isAsset) continue;
                 foreach (Component c in go.components)
                 {
                     c.destroyed = true;

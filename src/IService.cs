@@ -1,0 +1,7 @@
+/// <summary>
+/// An app service that Facade creates and initializes in order.
+/// </summary>
+public interface IService
+{
+    void Initialize();
+}
