@@ -1103,7 +1103,7 @@ public class BusinessUI: MonoBehaviour
         UpdateUpgradeButton();
 
 		Facade.I.Popups.ShowMineInfoPopup(myIndex, fillerBarAmount, currentAmtLabel.text, 
-        gameController.GetBonusCoinUpgrade(myIndex, mineUpgradeAmount), NumberUtils.GetNumberString(mineUpgradeCost, false, true, 1000), buySuffixText.text,  
+        gameController.GetBonusCoinUpgrade(gameController.GetMineBaseAmount(myIndex), mineUpgradeAmount), NumberUtils.GetNumberString(mineUpgradeCost, false, true, 1000), buySuffixText.text,  
         mineUpgradeAmount, ExtractionPerSec(myIndex), ExtractionPerSecUpgrade(myIndex), 
         gameController.GetMinersCount(myIndex), MinersCountUpgrade(myIndex), 
         Math.Round(gameController.GetMinersWalkSpeedForNext(myIndex, 1), 2), Math.Round(gameController.GetMinersWalkSpeedUpgrade(myIndex, mineUpgradeAmount), 2), 

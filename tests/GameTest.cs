@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,10 +27,16 @@ public abstract class GameTest : IDisposable
 
     protected static GameController Game { get { return GameController.Instance; } }
 
-    /// <summary>Loads scene 0 as the player's start does, and runs until the main scene is up.</summary>
+    /// <summary>
+    /// Loads scene 0 as the player's start does, and runs until the main scene is up. Each start is a
+    /// new process: the game's statics that a process begins with are set back first.
+    /// </summary>
     protected void Start()
     {
         Host.Reset();
+        PlatformUtils.started = false;
+        typeof(Facade).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(PopupService).GetField("popupState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, PopupService.PopupState.Hiding);
         Host.InternetReachable = true;
         Scenes.Register();
         Host.LoadScene(0);

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,5 +12,34 @@ public class StartTests : GameTest
         Assert.Equal("0", Text("GameController/diamondText"));
         Assert.Equal("600", Text("Mines/Shaft1/locked/buyBtn2/buyTextLocked"));
         Assert.Equal("Let's get DIGGING and make our Galaxy GREAT!", Text("RootView/Popups/AlertPopup(Clone)/alertText"));
+    }
+
+    [Fact]
+    public void LoadingTextCyclesAndTheBarFillsUntilTheMainSceneLoads()
+    {
+        // Scene 0 again, as a new process (as GameTest.Start does), one frame at a time.
+        Host.Reset();
+        PlatformUtils.started = false;
+        typeof(Facade).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Host.LoadScene(0);
+        SceneLoader loader = Object.FindObjectOfType<SceneLoader>();
+        var texts = new List<string>();
+        var fills = new List<float>();
+        for (int i = 0; i < 30 && GameObject.Find("GameController") == null; i++)
+        {
+            Host.Frame(Step);
+            if (GameObject.Find("SceneLoader") != null)
+            {
+                texts.Add(loader.text.text);
+                fills.Add(loader.progressBar.Value);
+            }
+        }
+        Assert.Equal(new[] { "Loading.", "Loading..", "Loading...", "Loading." }, texts.GetRange(0, 4));
+        Assert.True(fills.Count > 4);
+        for (int i = 1; i < fills.Count; i++)
+            Assert.True(fills[i] > fills[i - 1], "the bar went back at frame " + i);
+        Assert.True(GameObject.Find("GameController") != null);
+        Run(3);
+        Assert.Equal("0", Text("GameController/totalText"));
     }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
         }
 
-        /// <summary>Destroys every object (no messages) and clears time, input, coroutines and pending callbacks; keeps registered scenes and assets.</summary>
+        /// <summary>Destroys every object (with OnDisable/OnDestroy) and clears time, input, coroutines and pending callbacks; keeps registered scenes and assets.</summary>
         public static void Reset()
         {
             HashSet<GameObject> kept = new HashSet<GameObject>();
@@ -31,9 +31,14 @@ namespace UnityEngine
                 if (go == null && asset is Component) go = ((Component)asset).gameObject;
                 if (go != null) kept.Add(go.transform.root.gameObject);
             }
+            // As when the player quits: every object gets OnDisable and OnDestroy, so static events lose their listeners.
             foreach (GameObject go in Engine.objects.ToArray())
             {
-                if (kept.Contains(go.transform.root.gameObject) || go.transform.root.gameObject.isAsset) continue;
+                if (!go.destroyed && go.transform.parent == null && !kept.Contains(go)) Engine.DestroyNow(go);
+            }
+            foreach (GameObject go in Engine.objects.ToArray())
+            {
+                if (kept.Contains(go.transform.root.gameObject)) continue;
                 foreach (Component c in go.components)
                 {
                     c.destroyed = true;
@@ -42,6 +47,7 @@ namespace UnityEngine
                 go.destroyed = true;
                 Engine.objects.Remove(go);
             }
+            DG.Tweening.TweenManager.tweens.Clear();
             Engine.coroutines.Clear();
             Engine.invokes.Clear();
             Engine.pendingDestroy.Clear();

@@ -37,9 +37,8 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            Object o = other as Object;
-            if (o == null && other != null) return false;
-            return this == o;
+            if (ReferenceEquals(other, null)) return IsNull(this);
+            return ReferenceEquals(this, other);
         }
 
         public override int GetHashCode() { return base.GetHashCode(); }
