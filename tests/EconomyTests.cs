@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using ProgressBar;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,19 +11,6 @@ using Xunit;
 /// </summary>
 public class EconomyTests : GameTest
 {
-    /// <summary>
-    /// A new process starts with PlatformUtils not yet started and no Facade services; set before
-    /// GameTest starts the game (field initializers run before the base constructor).
-    /// </summary>
-    private readonly bool newProcess = NewProcess();
-
-    private static bool NewProcess()
-    {
-        PlatformUtils.started = false;
-        typeof(Facade).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        return true;
-    }
-
     #region Jobs
 
     [Fact]
@@ -300,7 +286,6 @@ public class EconomyTests : GameTest
     {
         CloseWelcome();
         Game.gameState.tutorialStep = GameController.TutorialStep.Done;
-        NewProcess();
         Restart();
         if (Shown("RootView/Popups/SpecialDealPopup(Clone)"))
             Click("RootView/Popups/SpecialDealPopup(Clone)/closeButton");

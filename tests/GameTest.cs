@@ -31,13 +31,13 @@ public abstract class GameTest : IDisposable
     /// Loads scene 0 as the player's start does, and runs until the main scene is up. Each start is a
     /// new process: the game's statics that a process begins with are set back first.
     /// </summary>
-    protected void Start()
+    protected void Start(bool online = true)
     {
         Host.Reset();
         PlatformUtils.started = false;
         typeof(Facade).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(PopupService).GetField("popupState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, PopupService.PopupState.Hiding);
-        Host.InternetReachable = true;
+        Host.InternetReachable = online;
         Scenes.Register();
         Host.LoadScene(0);
         Run(3);

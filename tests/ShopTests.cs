@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
@@ -18,13 +17,6 @@ public class ShopTests : GameTest
     const string Deal = "RootView/Popups/SpecialDealPopup(Clone)";
     const string WelcomeBack = "RootView/Popups/WelcomeBackPopup(Clone)";
     const string Boost = "GameController/totalCashMultiplier";
-
-    /// <summary>
-    /// Each start is a new process, where PlatformUtils has not started yet and the Facade's
-    /// services are not made yet (set before GameTest starts the game: field initializers run
-    /// before the base constructor).
-    /// </summary>
-    private readonly bool newProcess = NewProcess();
 
     [Fact]
     public void ShopListsTheCatalogueAndAnUnpaidPurchaseGrantsNothing()
@@ -57,12 +49,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ShopOpensWithAnEmptyListWhenTheGameStartedOffline()
     {
-        Host.Reset();
-        NewProcess();
-        Host.InternetReachable = false;
-        Scenes.Register();
-        Host.LoadScene(0);
-        Run(3);
+        Start(false);
         Assert.Contains("IAP initialization failed", log.ToString());
 
         CloseWelcome();
@@ -200,7 +187,7 @@ public class ShopTests : GameTest
         // A restart after time away shows it too.
         Host.Pause(true);
         Object.FindObjectOfType<PlanetController>().CurrentPlanet.stopTime -= 600;
-        RestartProcess();
+        Restart();
         // (The start itself takes some seconds of real time.)
         Assert.StartsWith("0d 00:10:", Text(WelcomeBack + "/timeAwayText"));
         Assert.InRange(Object.FindObjectOfType<PlanetController>().CurrentPlanet.readyToCollect, 750, 765);
@@ -247,7 +234,7 @@ public class ShopTests : GameTest
         // Time away before a restart runs it down too.
         Host.Pause(true);
         Object.FindObjectOfType<PlanetController>().CurrentPlanet.stopTime -= 3 * 3600;
-        RestartProcess();
+        Restart();
         Assert.Empty(Game.gameState.boosterList);
         Assert.Equal("No Boosts", Text(Boost));
     }
@@ -279,21 +266,6 @@ public class ShopTests : GameTest
         Run(1);
         Click("RootView/Popups/HireManagerPopup(Clone)/buyButton1");
         Run(1);
-    }
-
-    static bool NewProcess()
-    {
-        PlatformUtils.started = false;
-        typeof(Facade).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        return true;
-    }
-
-    /// <summary>Quits (the game saves) and starts again on the same save, as a new process.</summary>
-    void RestartProcess()
-    {
-        Host.Quit();
-        NewProcess();
-        Start();
     }
 
     void OpenStore()
