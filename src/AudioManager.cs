@@ -13,12 +13,6 @@ public class AudioManager : MonoBehaviour
     [SerializeField] private AudioSource musicSource;
     [SerializeField] private AudioSource sfxSource;
 
-    /// <summary>
-    /// How many sounds have played, and the last one's name.
-    /// </summary>
-    public int playedCount;
-    public string lastPlayed;
-
     private Dictionary<string, bool> mixerVolumeOn = new Dictionary<string, bool>()
     {
         { "musicVolume", true },
@@ -50,8 +44,6 @@ public class AudioManager : MonoBehaviour
         {
             return;
         }
-        playedCount++;
-        lastPlayed = clipName;
         Debug.Log("Sound: " + clipName);
         sfxSource.Play();
     }

@@ -334,16 +334,16 @@ public class FlowTests : GameTest
     public void SoundsPlayByNameMuteForAdsAndFollowTheToggles()
     {
         AudioSource music = GameObject.Find("AudioManager/musicSource").GetComponent<AudioSource>();
-        Assert.Equal("UI_TextBubble_Foe_01", AudioManager.instance.lastPlayed);
+        Assert.Contains("Sound: UI_TextBubble_Foe_01", log.ToString());
         PlayTutorial();
         Assert.False(music.mute);
 
         // The ad mutes music and sounds until it finishes.
         Assert.True(Host.Click("GameController/boostButton"));
         Assert.True(music.mute);
-        int played = AudioManager.instance.playedCount;
+        int played = Fizzles();
         AudioManager.instance.PlaySound("Droid_Fizzle_01");
-        Assert.Equal(played, AudioManager.instance.playedCount);
+        Assert.Equal(played, Fizzles());
         Run(1);
         Assert.False(music.mute);
         Assert.Equal("Easy money for geniuses like us.", Text("RootView/Popups/AlertPopup(Clone)/alertText"));
@@ -355,13 +355,17 @@ public class FlowTests : GameTest
         Click("RootView/Popups/ToolBoxMenuPopup(Clone)/m_SFXOnOffToggle/toggleButton");
         Assert.False(Game.gameState.audioOn);
         Assert.True(music.mute);
-        played = AudioManager.instance.playedCount;
+        played = Fizzles();
         AudioManager.instance.PlaySound("Droid_Fizzle_01");
-        Assert.Equal(played, AudioManager.instance.playedCount);
+        Assert.Equal(played, Fizzles());
         Click("RootView/Popups/ToolBoxMenuPopup(Clone)/m_SFXOnOffToggle/toggleButton");
         AudioManager.instance.PlaySound("Droid_Fizzle_01");
-        Assert.Equal(played + 1, AudioManager.instance.playedCount);
-        Assert.Equal("Droid_Fizzle_01", AudioManager.instance.lastPlayed);
+        Assert.Equal(played + 1, Fizzles());
+    }
+
+    private int Fizzles()
+    {
+        return System.Text.RegularExpressions.Regex.Matches(log.ToString(), "Sound: Droid_Fizzle_01").Count;
     }
 
     [Fact]

@@ -27,11 +27,18 @@ public abstract class GameTest : IDisposable
 
     protected static GameController Game { get { return GameController.Instance; } }
 
-    /// <summary>
-    /// Loads scene 0 as the player's start does, and runs until the main scene is up. Each start is a
-    /// new process: the game's statics that a process begins with are set back first.
-    /// </summary>
+    /// <summary>Loads scene 0 as the player's start does, and runs until the main scene is up.</summary>
     protected void Start(bool online = true)
+    {
+        Begin(online);
+        Run(3);
+    }
+
+    /// <summary>
+    /// Loads scene 0 without running a frame. Each start is a new process: the game's statics that a
+    /// process begins with are set back first.
+    /// </summary>
+    protected void Begin(bool online = true)
     {
         Host.Reset();
         PlatformUtils.started = false;
@@ -40,7 +47,6 @@ public abstract class GameTest : IDisposable
         Host.InternetReachable = online;
         Scenes.Register();
         Host.LoadScene(0);
-        Run(3);
     }
 
     /// <summary>Quits (the game saves) and starts again on the same save.</summary>

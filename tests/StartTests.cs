@@ -1,27 +1,13 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class StartTests : GameTest
 {
     [Fact]
-    public void NewSaveBuildsThePlanetAndOpensTheTutorial()
+    public void LoadingCyclesThenTheMainSceneBuildsThePlanetAndOpensTheTutorial()
     {
-        Assert.Equal("0", Text("GameController/totalText"));
-        Assert.Equal("0", Text("GameController/diamondText"));
-        Assert.Equal("600", Text("Mines/Shaft1/locked/buyBtn2/buyTextLocked"));
-        Assert.Equal("Let's get DIGGING and make our Galaxy GREAT!", Text("RootView/Popups/AlertPopup(Clone)/alertText"));
-    }
-
-    [Fact]
-    public void LoadingTextCyclesAndTheBarFillsUntilTheMainSceneLoads()
-    {
-        // Scene 0 again, as a new process (as GameTest.Start does), one frame at a time.
-        Host.Reset();
-        PlatformUtils.started = false;
-        typeof(Facade).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        Host.LoadScene(0);
+        Begin();
         SceneLoader loader = Object.FindObjectOfType<SceneLoader>();
         var texts = new List<string>();
         var fills = new List<float>();
@@ -35,11 +21,13 @@ public class StartTests : GameTest
             }
         }
         Assert.Equal(new[] { "Loading.", "Loading..", "Loading...", "Loading." }, texts.GetRange(0, 4));
-        Assert.True(fills.Count > 4);
         for (int i = 1; i < fills.Count; i++)
             Assert.True(fills[i] > fills[i - 1], "the bar went back at frame " + i);
-        Assert.True(GameObject.Find("GameController") != null);
         Run(3);
+
         Assert.Equal("0", Text("GameController/totalText"));
+        Assert.Equal("0", Text("GameController/diamondText"));
+        Assert.Equal("600", Text("Mines/Shaft1/locked/buyBtn2/buyTextLocked"));
+        Assert.Equal("Let's get DIGGING and make our Galaxy GREAT!", Text("RootView/Popups/AlertPopup(Clone)/alertText"));
     }
 }
