@@ -87,8 +87,14 @@ public class ShopStorePopup : SimpleAnimatedPopup
         SetCharacters(idleCashMultiplierText, idleCashMultiplier);
         SetCharacters(liveCashMultiplierText, liveCashMultiplier);
 
-        shopTabController.Initialize();
-        ShowErrorMessagePanel(false);
+        // A store that never started (the game began offline) has no products: the error panel shows instead.
+        IAPController iap = FindObjectOfType<IAPController>();
+        bool storeReady = iap == null || iap.Controller != null;
+        if (storeReady)
+        {
+            shopTabController.Initialize();
+        }
+        ShowErrorMessagePanel(!storeReady);
         SelectTab(GameTab.Shop);
 
         // Opening the shop from the gold button moves the arrow on to the Store tab button.

@@ -39,10 +39,9 @@ public class ShopTabController : MonoBehaviour
     public void Initialize()
     {
         shopItemList = new List<ShopItem>();
-        // If no IAPController is in the scene, or the store has not initialized (started offline),
-        // no items are built and the list stays empty.
+        // If no IAPController is in the scene, no items are built and the list stays empty.
         _iapController = FindObjectOfType<IAPController>();
-        if (_iapController != null && _iapController.Controller != null)
+        if (_iapController != null)
         {
             AddProductUIs(_iapController.Controller.products.all);
         }

@@ -47,7 +47,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void ShopOpensWithAnEmptyListWhenTheGameStartedOffline()
+    public void ShopShowsTheErrorPanelWhenTheGameStartedOffline()
     {
         Start(false);
         Assert.Contains("IAP initialization failed", log.ToString());
@@ -55,7 +55,7 @@ public class ShopTests : GameTest
         CloseWelcome();
         Click("GameController/shopButton");
         Run(1);
-        Assert.True(Shown(Popup));
+        Assert.True(Shown(Popup + "/shopTab/errorMessagePanel"));
         Assert.Empty(Items(ShopList));
     }
 
