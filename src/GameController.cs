@@ -998,8 +998,7 @@ public partial class GameController : Singleton<GameController>
 
         CurrentPlanet.launchPadLevel = level + count;
         ApplyLaunchPadLevel();
-        launchPadTimerController.UpdateRotationTime((float)gameState.launchPadData.rocketSpeed);
-        odeeController.UpdateOdeeMoveTime(2 * (float)gameState.launchPadData.rocketSpeed);
+        UpdateRocketComingTime();
         UpdateCash(-cost, false);
         UpdateLaunchPadPopup();
 

@@ -34,18 +34,7 @@ namespace UnityEngine
             // As when the player quits: every object gets OnDisable and OnDestroy, so static events lose their listeners.
             foreach (GameObject go in Engine.objects.ToArray())
             {
-                if (!go.destroyed && go.transform.parent == null && !kept.Contains(go)) Engine.DestroyNow(go);
-            }
-            foreach (GameObject go in Engine.objects.ToArray())
-            {
-                if (kept.Contains(go.transform.root.gameObject)) continue;
-                foreach (Component c in go.components)
-                {
-                    c.destroyed = true;
-                    Engine.components.Remove(c);
-                }
-                go.destroyed = true;
-                Engine.objects.Remove(go);
+                if (go.transform.parent == null && !kept.Contains(go)) Engine.DestroyNow(go);
             }
             DG.Tweening.TweenManager.tweens.Clear();
             Engine.coroutines.Clear();
