@@ -44,8 +44,7 @@ public class AudioManager : MonoBehaviour
         {
             return;
         }
-        Debug.Log("Sound: " + clipName);
-        sfxSource.Play();
+        sfxSource.PlayOneShot(Resources.Load<AudioClip>(clipName));
     }
 
     /// <summary>

@@ -1431,7 +1431,9 @@ public class BusinessUI: MonoBehaviour
 
         // Time left is lowered here before formatting, so the label shows the value after this
         // tick.
+        // The stamp is the time at which it holds, which the catch-up in Reset counts from.
         _planetController.CurrentPlanet.businessConfig[myIndex].specialMineUnlockTimeLeft --;
+        _planetController.CurrentPlanet.businessConfig[myIndex].unlockStartTime = GameController.UnixTimeNow();
 
         // At a day (86400 seconds) or more the label uses the other TimeFormat layout.
         if (_planetController.CurrentPlanet.businessConfig[myIndex].specialMineUnlockTimeLeft >= 86400f)

@@ -187,6 +187,7 @@ public partial class GameController : Singleton<GameController>
 
         int id = gameState.currentPlanetId;
         LoadPlanet(planets[id], planetController.GetCurrentPlanetConfig(id));
+        upgradeMineStartLevel = GetMineBaseAmount(0);
         Initialize();
 
         gui.Init();
@@ -208,7 +209,6 @@ public partial class GameController : Singleton<GameController>
         loaded = true;
         RefreshAll();
 
-        upgradeMineStartLevel = GetMineBaseAmount(0);
         gui.OpenTutorial();
         ShowTutorialExtras();
 
@@ -234,7 +234,6 @@ public partial class GameController : Singleton<GameController>
             CurrentPlanet.stopTime = UnixTimeNow();
         }
 
-        planet.planetLocked = false;
         gameState.currentPlanetId = planet.planetId;
         planetController.CurrentPlanet = planet;
         planetController.CurrentPlanetConfigs = configs;
@@ -973,6 +972,7 @@ public partial class GameController : Singleton<GameController>
         gameState.launchPadData.numCanAfford = PadNumCanAfford();
         double cost = PadCost(level, PadUpgradeCount());
         gameState.launchPadData.launchPadCost = cost;
+        gameState.launchPadData.coin = GetBonusCoinUpgrade(level, PadUpgradeCount());
         bool canUpgrade = level < DiggerJConstants.Constants.launchPadMaxLevel && cost <= gameState.totalCash;
         launchPadController.SetLaunchPadButtonText(level, gameState.amountMultiplier, cost, canUpgrade);
         // SetLaunchPadButtonText may hide the panel at level 1; a showing upgrade hint needs it.
@@ -999,6 +999,7 @@ public partial class GameController : Singleton<GameController>
         CurrentPlanet.launchPadLevel = level + count;
         ApplyLaunchPadLevel();
         UpdateRocketComingTime();
+        UpdateCoin(GetBonusCoinUpgrade(level, count), true);
         UpdateCash(-cost, false);
         UpdateLaunchPadPopup();
 
@@ -1132,16 +1133,17 @@ public partial class GameController : Singleton<GameController>
         Facade.I.Popups.ShowShopStorePopup(gameState.idleCashMultiplier, gameState.cashMultiplier, boosts, (result) => {
             if (result == ShopStorePopup.Result.StoreTab)
             {
-                Facade.I.Popups.ShowStoreInShopStorePopup(gameState.totalCoin, IdleCashPerSec(), OnStoreItem);
+                double idleCash = IdleCashPerSec();
+                Facade.I.Popups.ShowStoreInShopStorePopup(gameState.totalCoin, idleCash, (itemKey) => OnStoreItem(itemKey, idleCash));
             }
         });
     }
 
     /// <summary>
-    /// A store item paid in coins: a cash offer pays its seconds of idle income, a timed item
-    /// adds its booster.
+    /// A store item paid in coins: a cash offer pays its seconds of idle income at the rate that
+    /// its tile shows (the store's opening rate), a timed item adds its booster.
     /// </summary>
-    private void OnStoreItem(int itemKey)
+    private void OnStoreItem(int itemKey, double idleCash)
     {
         int[] offer;
         if (DiggerJConstants.Constants.storeItemPrices.TryGetValue(itemKey, out offer))
@@ -1151,7 +1153,7 @@ public partial class GameController : Singleton<GameController>
                 return;
             }
             UpdateCoin(-offer[0], true);
-            UpdateCash(IdleCashPerSec() * offer[1]);
+            UpdateCash(idleCash * offer[1]);
             platformUtils.SendEvent("Exchange Coins", "item", "" + itemKey);
         }
         else if (DiggerJConstants.Constants.storeItemWithTimes.TryGetValue((State.StoreItem)itemKey, out offer))
@@ -1320,12 +1322,12 @@ public partial class GameController : Singleton<GameController>
     }
 
     /// <summary>
-    /// Up to the Next_Mine step the bar keeps BottomUI's first-mine layout; after it the buttons
-    /// follow the position: none forward at the last shaft that can be reached.
+    /// Up to the Next_Mine step, and at the launch pad, the bar keeps BottomUI's first-mine layout;
+    /// otherwise the buttons follow the position: none forward at the last shaft that can be reached.
     /// </summary>
     private void UpdateBottomButtons()
     {
-        if ((int)gameState.tutorialStep <= (int)TutorialStep.Next_Mine)
+        if (viewIndex < 0 || (int)gameState.tutorialStep <= (int)TutorialStep.Next_Mine)
         {
             bottomUI.FirstMine();
         }

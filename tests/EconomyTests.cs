@@ -160,7 +160,13 @@ public class EconomyTests : GameTest
         Game.UpdateCash(1e9, false);
         Click("GameController/AmountMultiplierButton");
         Click("GameController/AmountMultiplierButton");
-        Click("LaunchPad/launchPadUpgradePanel/upgradeButton");
+        // The 100 levels cross the bonus tiers of 10, 25, 50 and 100: the popup shows their coins and the upgrade pays them.
+        Click("LaunchPad/padInfoButton");
+        Assert.Equal("+ 28", Text(tab + "launchPadCoinUpgradeText"));
+        int coins = Game.gameState.totalCoin;
+        Click(tab + "upgradeButton");
+        Assert.Equal(coins + 28, Game.gameState.totalCoin);
+        Click(tab + "okButton");
         Assert.Equal("Pad L103", Text("LaunchPad/padInfoButton/launchPadButtonText"));
         WaitLaunch();
         double after = WaitLaunch();

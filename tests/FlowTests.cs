@@ -120,7 +120,10 @@ public class FlowTests : GameTest
         Run(2);
         Assert.Equal(GameController.TutorialStep.Upgrade_Mine, Tut);
 
+        // A start at this step with the upgrade affordable waits for the upgrade too.
         TapUntilCash(12);
+        Restart();
+        Assert.Equal(GameController.TutorialStep.Upgrade_Mine, Tut);
         Click("Mines/Shaft0/unlocked/buyBtn");
         Assert.Equal(GameController.TutorialStep.Get_Boss, Tut);
         TapUntilCash(100);
@@ -186,9 +189,16 @@ public class FlowTests : GameTest
         Click("BottomUI/launchpadButton");
         Run(0.5);
         Assert.Equal(X("LaunchPad"), X("Main Camera"), 1);
+        // At the pad the bar has the first mine's layout.
+        Assert.True(Shown("BottomUI/nextButton") && Shown("BottomUI/shaftButton"));
+        Assert.False(Shown("BottomUI/previousButton") || Shown("BottomUI/launchpadButton"));
         Click("BottomUI/shaftButton");
         Run(0.5);
         Assert.Equal(X("Mines/Shaft0"), X("Main Camera"), 1);
+        Click("BottomUI/previousButton");
+        Run(0.5);
+        Assert.Equal(X("LaunchPad"), X("Main Camera"), 1);
+        Assert.False(Shown("BottomUI/previousButton") || Shown("BottomUI/launchpadButton"));
     }
 
     [Fact]
@@ -361,6 +371,9 @@ public class FlowTests : GameTest
         Click("RootView/Popups/ToolBoxMenuPopup(Clone)/m_SFXOnOffToggle/toggleButton");
         AudioManager.instance.PlaySound("Droid_Fizzle_01");
         Assert.Equal(played + 1, Fizzles());
+        // Each sound reaches the source with its own clip.
+        AudioManager.instance.PlaySound("UI_TextBubble_Foe_01");
+        Assert.EndsWith("Sound: Droid_Fizzle_01\nSound: UI_TextBubble_Foe_01\n", log.ToString());
     }
 
     private int Fizzles()
@@ -395,6 +408,8 @@ public class FlowTests : GameTest
         Run(1);
         Assert.Equal(2, Game.CurrentPlanetId);
         Assert.Same(Picker.Planets[2], Picker.CurrentPlanet);
+        // Launching is not unlocking: the galaxy map still sells it.
+        Assert.True(Picker.Planets[2].planetLocked);
         Assert.False(Shown("PlanetController/Planet2"));
         Assert.True(Shown("PlanetController/Planet0") && Shown("PlanetController/Planet1"));
         Assert.Equal("600", Text("Mines/Shaft1/locked/buyBtn2/buyTextLocked"));

@@ -38,6 +38,14 @@ public class MenuTests : GameTest
         Assert.InRange(mine.specialMineUnlockTimeLeft, 5390, 5400);
         Assert.Equal("75", Text(Shaft4 + "timerContainer/buySpecialMineWithCoinButton/buySpecialMineWithCoinText"));
 
+        // Paid an hour ago: the countdown took the hour off, so a quick restart takes off no more.
+        mine.unlockStartTime -= 3600;
+        Run(1);
+        double left = mine.specialMineUnlockTimeLeft;
+        RestartAndCloseDeal();
+        mine = Planets().CurrentPlanet.businessConfig[4];
+        Assert.InRange(mine.specialMineUnlockTimeLeft, left - 6, left);
+
         Click(Shaft4 + "timerContainer/buySpecialMineWithCoinButton");
         Run(0.5);
         Assert.Equal("You need 25 more coins!", Text(Popups + "OKPopupCoins(Clone)/alertText"));
@@ -349,6 +357,12 @@ public class MenuTests : GameTest
         Game.gameState.arrowTutorial = TutorialController.Arrowtutorial.Done;
         Game.gameState.totalCash = cash;
         Game.gameState.totalCoin = coins;
+        RestartAndCloseDeal();
+    }
+
+    /// <summary>Quits and starts again; with the tutorial done the start offers the special deal, closed here.</summary>
+    void RestartAndCloseDeal()
+    {
         Restart();
         for (int i = 0; i < 150 && !Shown(Popups + "SpecialDealPopup(Clone)"); i++)
             Run(Step);

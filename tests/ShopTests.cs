@@ -91,25 +91,26 @@ public class ShopTests : GameTest
         Game.UpdateCoin(200, false);
         OpenStore();
 
-        // 1.25 a second idle (the boss's shaft) for a day.
-        Transform exchange = Items(StoreList)[0];
-        Assert.Equal("108,000", ItemText(exchange, "cashText"));
-        Assert.Equal("100", ItemText(exchange, "priceText"));
-        double cash = Game.gameState.totalCash;
-        Assert.True(Host.Click(exchange.Find("exchangeButton").gameObject));
-        Assert.Equal(108000, Game.gameState.totalCash - cash, 6);
-        Assert.Equal(100, Game.gameState.totalCoin);
-
         List<Transform> boosters = Items(StoreList).FindAll(t => t.GetComponent<StoreItemCashBooster>() != null);
         Assert.Equal(5, boosters.Count);
         Assert.Equal("2x Income All Mines", ItemText(boosters[0], "incomeMultiplierText"));
         Assert.Equal("1 Hour", ItemText(boosters[0], "incomeDurationText"));
         Assert.Equal("2 Days", ItemText(boosters[4], "incomeDurationText"));
         ClickIn(boosters[0], "buyButton");
-        Assert.Equal(30, Game.gameState.totalCoin);
+        Assert.Equal(130, Game.gameState.totalCoin);
         Assert.Single(Game.gameState.boosterList);
         Run(2);
         Assert.StartsWith("Boost 2x 00:59:5", Text(Boost));
+
+        // 1.25 a second idle (the boss's shaft) for a day: the tile's figure from the store's
+        // opening, though the booster bought since doubles the rate.
+        Transform exchange = Items(StoreList)[0];
+        Assert.Equal("108,000", ItemText(exchange, "cashText"));
+        Assert.Equal("100", ItemText(exchange, "priceText"));
+        double cash = Game.gameState.totalCash;
+        Assert.True(Host.Click(exchange.Find("exchangeButton").gameObject));
+        Assert.Equal(108000, Game.gameState.totalCash - cash, 6);
+        Assert.Equal(30, Game.gameState.totalCoin);
 
         // 30 coins for the 120-coin booster: the coins-needed popup replaces the store.
         ClickIn(boosters[1], "buyButton");

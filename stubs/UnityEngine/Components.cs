@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components and assets named by the game (colliders, Rigidbody2D, MeshFilter, SpriteRenderer, AudioSource, Camera, Canvas, ParticleSystem, Sprite, TextAsset, Mesh): plain data holders.
+// Stand-in for Unity's built-in components and assets named by the game (colliders, Rigidbody2D, MeshFilter, SpriteRenderer, AudioSource, AudioClip, Camera, Canvas, ParticleSystem, Sprite, TextAsset, Mesh): plain data holders.
 namespace UnityEngine
 {
     public class Sprite : Object { }
@@ -42,7 +42,9 @@ namespace UnityEngine
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
     }
 
-    /// <summary>Keeps whether it plays; no sound is made.</summary>
+    public class AudioClip : Object { }
+
+    /// <summary>Keeps whether it plays; no sound is made, a one-shot clip is printed instead.</summary>
     public class AudioSource : Behaviour
     {
         [SerializeField] private bool m_Mute;
@@ -51,6 +53,8 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
+
+        public void PlayOneShot(AudioClip clip) { Debug.Log("Sound: " + clip.name); }
     }
 
     /// <summary>Screen and world coordinates are the same.</summary>

@@ -235,7 +235,7 @@ namespace UnityEngine
         /// <summary>
         /// A registered asset; else a ScriptableObject from Resources/&lt;path&gt;.json beside the build (its Awake run);
         /// else a TextAsset from Resources/&lt;path&gt;.txt or .json; else, for a component type, a blank inactive
-        /// placeholder prefab holding a T; else null.
+        /// placeholder prefab holding a T; else a blank AudioClip named after the path; else null.
         /// </summary>
         public static T Load<T>(string path) where T : Object
         {
@@ -282,6 +282,7 @@ namespace UnityEngine
                 Host.MakeAsset(go);
                 return c;
             }
+            if (type == typeof(AudioClip)) return new AudioClip { name = Path.GetFileName(path) };
             return null;
         }
 
