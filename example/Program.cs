@@ -17,6 +17,8 @@ public static class Program
     static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
     static readonly Stopwatch clock = Stopwatch.StartNew();
     static double nextFrameAt;
+    /// <summary>Set by `pause` until `resume`: the app is in the background, so time passes without frames.</summary>
+    static bool paused;
 
     public static int Main()
     {
@@ -65,12 +67,13 @@ public static class Program
         }
     }
 
-    /// <summary>One frame of game time, then a sleep so the game runs in real time.</summary>
+    /// <summary>One frame of game time (none while paused), then a sleep so the game runs in real time.</summary>
     static void RunFrame()
     {
         try
         {
-            Host.Frame(FrameTime);
+            if (!paused)
+                Host.Frame(FrameTime);
         }
         catch (Exception e)
         {
@@ -84,10 +87,14 @@ public static class Program
             nextFrameAt = clock.Elapsed.TotalSeconds;
     }
 
+    /// <summary>Runs seconds of frames; while paused, only lets the seconds pass.</summary>
     static void Wait(double seconds)
     {
-        for (double t = 0; t < seconds - 1e-6; t += FrameTime)
-            RunFrame();
+        if (paused)
+            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+        else
+            for (double t = 0; t < seconds - 1e-6; t += FrameTime)
+                RunFrame();
     }
 
     static bool Execute(string line)
@@ -100,13 +107,13 @@ public static class Program
                 Wait(double.Parse(arg, CultureInfo.InvariantCulture));
                 break;
             case "click":
-                if (!Host.Click(arg))
+                if (!Host.Click(Screen.Find(arg)))
                     Console.WriteLine("nothing to click at " + arg);
                 break;
             case "hold":
             {
                 int cut = arg.LastIndexOf(' ');
-                GameObject go = GameObject.Find(arg.Substring(0, cut));
+                GameObject go = Screen.Find(arg.Substring(0, cut));
                 if (go == null)
                 {
                     Console.WriteLine("nothing at " + arg.Substring(0, cut));
@@ -122,9 +129,11 @@ public static class Program
                     Host.PressKey(KeyCode.Escape);
                 break;
             case "pause":
+                paused = true;
                 Host.Pause(true);
                 break;
             case "resume":
+                paused = false;
                 Host.Pause(false);
                 break;
             case "show":

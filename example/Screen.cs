@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The screen as text: every active Text with its path and text, and every active Button with its
-/// path and whether it can be pressed.
+/// path and whether it can be pressed; and the object at such a path.
 /// </summary>
 public static class Screen
 {
@@ -28,12 +28,39 @@ public static class Screen
         return sb.ToString();
     }
 
-    /// <summary>The path GameObject.Find takes: names from the root down, joined by "/".</summary>
+    /// <summary>
+    /// The path GameObject.Find takes: names from the root down, joined by "/"; but a name that its
+    /// siblings repeat gets its place among them, from 1 ("ShopItem(Clone)#2"), which Find takes.
+    /// </summary>
     public static string PathOf(Transform t)
     {
-        string p = t.gameObject.name;
+        string p = NameOf(t);
         for (Transform up = t.parent; up != null; up = up.parent)
-            p = up.gameObject.name + "/" + p;
+            p = NameOf(up) + "/" + p;
         return p;
+    }
+
+    static string NameOf(Transform t)
+    {
+        string name = t.gameObject.name;
+        int count = 0, place = 0;
+        if (t.parent != null)
+            foreach (Transform sibling in t.parent)
+                if (sibling.gameObject.name == name)
+                {
+                    count++;
+                    if (sibling == t)
+                        place = count;
+                }
+        return count > 1 ? name + "#" + place : name;
+    }
+
+    /// <summary>The active object at a path as PathOf writes it, else GameObject.Find's.</summary>
+    public static GameObject Find(string path)
+    {
+        foreach (GameObject go in Host.AllObjects())
+            if (go.activeInHierarchy && PathOf(go.transform) == path)
+                return go;
+        return GameObject.Find(path);
     }
 }

@@ -88,7 +88,10 @@ public class EconomyTests : GameTest
         GameObject buy = GameObject.Find("Mines/Shaft0/unlocked/buyBtn");
         Host.PointerDown(buy);
         Run(2);
+        int held = Mine(0).baseAmount;
         Host.PointerUp(buy);
+        // Released where it went down, the button clicks: one more.
+        Assert.Equal(held + 1, Mine(0).baseAmount);
         Run(1);
         int level = Mine(0).baseAmount;
         Assert.InRange(level, 10, 13);

@@ -109,6 +109,11 @@ public class MenuTests : GameTest
         Run(1);
         Assert.Equal(Business.ManagerType.MovementSpeedBoost, shaft.booster);
         Assert.Equal(1e6 + 50 - 100, Game.gameState.totalCash);
+
+        // Its boss, tapped, plays the stun of its own clip set.
+        Click("Mines/Shaft0/boss2");
+        Mesh stun = GameObject.Find("Mines/Shaft0/boss2").GetComponent<MeshFilter>().sharedMesh;
+        Assert.Same(AnimManager.instance.itce.GetFrame("stun", int.Parse(stun.name.Substring(5))), stun);
     }
 
     [Fact]

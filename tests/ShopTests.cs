@@ -125,6 +125,7 @@ public class ShopTests : GameTest
     {
         PastTutorial(false);
         Assert.Equal("$2.99", Text(Deal + "/buyButtonText"));
+        Assert.False(Shown(Deal + "/errorMessagePopup"));
 
         Click(Deal + "/buyButton");
         Run(1);
@@ -133,6 +134,11 @@ public class ShopTests : GameTest
         Assert.Equal(1, Game.gameState.idleCashMultiplier);
         Assert.False(Game.gameState.isWelcomPackBought);
         Assert.True(Shown(Deal));
+
+        // The store sheet paused and resumed the app; the next time away still brings the welcome back.
+        Click(Deal + "/closeButton");
+        Away(3600);
+        Assert.True(Shown(WelcomeBack));
     }
 
     [Fact]

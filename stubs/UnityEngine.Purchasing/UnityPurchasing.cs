@@ -1,5 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store that lists the products of the game's catalogue
-// (Resources "IAPProductCatalog") and answers every purchase unpaid unless a test sets UnityPurchasing.TestPaysPurchases.
+// (Resources "IAPProductCatalog") and answers every purchase unpaid unless a test sets UnityPurchasing.TestPaysPurchases;
+// its purchase sheet takes the app to the background (OnApplicationPause) until just before the answer.
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
@@ -213,7 +214,8 @@ namespace UnityEngine.Purchasing
                 this.products = products;
             }
 
-            /// <summary>On the next frame: declined (unpaid), unless a test set TestPaysPurchases.</summary>
+            /// <summary>Pauses the app (the store's sheet); on the next frame resumes it and answers: declined (unpaid),
+            /// unless a test set TestPaysPurchases.</summary>
             public void InitiatePurchase(string productId)
             {
                 Product product = products.WithID(productId);
@@ -223,8 +225,10 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 bool paid = TestPaysPurchases;
+                Host.Pause(true);
                 Host.Later(() =>
                 {
+                    Host.Pause(false);
                     if (!product.availableToPurchase)
                         listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
                     else if (!paid)

@@ -113,9 +113,12 @@ namespace UnityEngine
 
         public static bool Click(string path) { return Click(GameObject.Find(path)); }
 
+        private static GameObject pressed;
+
         /// <summary>IPointerDownHandler (EventTrigger included) on go or its nearest parent that has one.</summary>
         public static void PointerDown(GameObject go)
         {
+            pressed = go;
             foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(go))
             {
                 try { h.OnPointerDown(new PointerEventData()); }
@@ -124,11 +127,19 @@ namespace UnityEngine
             AfterInput();
         }
 
+        /// <summary>IPointerUpHandler as PointerDown finds it; released on the object where it went down, a Button there (interactable, active) gets onClick, as the EventSystem's click.</summary>
         public static void PointerUp(GameObject go)
         {
             foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(go))
             {
                 try { h.OnPointerUp(new PointerEventData()); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+            Button button = go != null && go == pressed && go.activeInHierarchy ? go.GetComponent<Button>() : null;
+            pressed = null;
+            if (button != null && button.interactable && button.enabled)
+            {
+                try { button.onClick.Invoke(); }
                 catch (Exception e) { Debug.LogException(e); }
             }
             AfterInput();
