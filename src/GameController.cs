@@ -970,9 +970,10 @@ public partial class GameController : Singleton<GameController>
     {
         int level = CurrentPlanet.launchPadLevel;
         gameState.launchPadData.numCanAfford = PadNumCanAfford();
-        double cost = PadCost(level, PadUpgradeCount());
+        int count = PadUpgradeCount();
+        double cost = PadCost(level, count);
         gameState.launchPadData.launchPadCost = cost;
-        gameState.launchPadData.coin = GetBonusCoinUpgrade(level, PadUpgradeCount());
+        gameState.launchPadData.coin = GetBonusCoinUpgrade(level, count);
         bool canUpgrade = level < DiggerJConstants.Constants.launchPadMaxLevel && cost <= gameState.totalCash;
         launchPadController.SetLaunchPadButtonText(level, gameState.amountMultiplier, cost, canUpgrade);
         // SetLaunchPadButtonText may hide the panel at level 1; a showing upgrade hint needs it.

@@ -89,15 +89,8 @@ namespace UnityEngine
         public static bool Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return false;
-            bool done = false;
-            Button button = go.GetComponent<Button>();
-            if (button != null && button.interactable && button.enabled)
-            {
-                try { button.onClick.Invoke(); }
-                catch (Exception e) { Debug.LogException(e); }
-                done = true;
-            }
-            else
+            bool done = PressButton(go);
+            if (!done)
             {
                 Collider2D collider = go.GetComponent<Collider2D>();
                 if (collider != null && collider.enabled)
@@ -112,6 +105,16 @@ namespace UnityEngine
         }
 
         public static bool Click(string path) { return Click(GameObject.Find(path)); }
+
+        /// <summary>onClick of go's Button if it can be pressed; false if there is none such.</summary>
+        private static bool PressButton(GameObject go)
+        {
+            Button button = go.GetComponent<Button>();
+            if (button == null || !button.interactable || !button.enabled) return false;
+            try { button.onClick.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
+            return true;
+        }
 
         private static GameObject pressed;
 
@@ -135,13 +138,8 @@ namespace UnityEngine
                 try { h.OnPointerUp(new PointerEventData()); }
                 catch (Exception e) { Debug.LogException(e); }
             }
-            Button button = go != null && go == pressed && go.activeInHierarchy ? go.GetComponent<Button>() : null;
+            if (go != null && go == pressed && go.activeInHierarchy) PressButton(go);
             pressed = null;
-            if (button != null && button.interactable && button.enabled)
-            {
-                try { button.onClick.Invoke(); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
             AfterInput();
         }
 
