@@ -186,6 +186,15 @@ public partial class GameController
 
         double away = UnixTimeNow() - CurrentPlanet.stopTime;
         UpdateBoosters(away);
+        // A paid special mine counts down in the background too, from the stamp of its last tick.
+        foreach (Business business in CurrentPlanet.businessConfig)
+        {
+            if (business.specialMineUnlocked && business.specialMineUnlockTimeLeft > 0)
+            {
+                business.specialMineUnlockTimeLeft -= UnixTimeNow() - business.unlockStartTime;
+                business.unlockStartTime = UnixTimeNow();
+            }
+        }
         if (!platformUtils.goingToBackgroundForAd && !IsIapAdsActiveted)
         {
             ShowWelcomeBack(away);

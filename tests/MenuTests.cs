@@ -46,9 +46,17 @@ public class MenuTests : GameTest
         mine = Planets().CurrentPlanet.businessConfig[4];
         Assert.InRange(mine.specialMineUnlockTimeLeft, left - 6, left);
 
+        // A quarter hour in the background is taken off once on resume.
+        left = mine.specialMineUnlockTimeLeft;
+        Host.Pause(true);
+        mine.unlockStartTime -= 900;
+        Host.Pause(false);
+        Run(1);
+        Assert.InRange(mine.specialMineUnlockTimeLeft, left - 903, left - 900);
+
         Click(Shaft4 + "timerContainer/buySpecialMineWithCoinButton");
         Run(0.5);
-        Assert.Equal("You need 25 more coins!", Text(Popups + "OKPopupCoins(Clone)/alertText"));
+        Assert.Equal("You need 12 more coins!", Text(Popups + "OKPopupCoins(Clone)/alertText"));
         Click(Popups + "OKPopupCoins(Clone)/okayButton");
 
         OpenFromMenu("testPopupButton");
@@ -57,7 +65,7 @@ public class MenuTests : GameTest
         Run(0.5);
         Click(Shaft4 + "timerContainer/buySpecialMineWithCoinButton");
         Run(2);
-        Assert.Equal(1050 - 75, Game.gameState.totalCoin);
+        Assert.Equal(1050 - 62, Game.gameState.totalCoin);
         Assert.Equal(1, mine.baseAmount);
         Assert.Equal("Mine 5 L1", Text(Shaft4 + "unlocked/currentAmtLabel"));
     }
