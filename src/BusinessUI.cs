@@ -195,13 +195,13 @@ public class BusinessUI: MonoBehaviour
     }
 
     /// <summary>
-    /// Switches every bot's boost off, then on again with a delay, so newly created bots receive
-    /// the current booster too. Both coroutines run at once and interleave.
+    /// Switches every bot's boost off, then back to the shaft's boost state with a delay, so newly
+    /// created bots receive the current booster too. Both coroutines run at once and interleave.
     /// </summary>
     private void UpdateDrillBotsBoosters()
     {
         StartCoroutine(ActivateBoosterOnAllDrillBots(_planetController.CurrentPlanet.businessConfig[myIndex].booster, false, 0.01f));
-        StartCoroutine(ActivateBoosterOnAllDrillBots(_planetController.CurrentPlanet.businessConfig[myIndex].booster, true, m_WaitTimeForDrillBot));     
+        StartCoroutine(ActivateBoosterOnAllDrillBots(_planetController.CurrentPlanet.businessConfig[myIndex].booster, activateBossTime > 0, m_WaitTimeForDrillBot));     
     }
 
     public void ShowBossTutorial(bool show)
@@ -562,7 +562,11 @@ public class BusinessUI: MonoBehaviour
                 int c = gameController.GetMinersCount(myIndex) - drillBottList.Count;
                 StartCoroutine(CreateDrillBots(c+1, m_WaitTimeForDrillBot));
 
-                UpdateDrillBotsBoosters();
+                // Only a shaft with a boss drives its bots; without one they wait for taps.
+                if (BusinessIsAutomaticOrBoosted())
+                {
+                    UpdateDrillBotsBoosters();
+                }
             }
             
             RefreshUINewAmount();

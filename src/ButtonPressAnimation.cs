@@ -26,11 +26,7 @@ public class ButtonPressAnimation : EventTrigger
 
     public override void OnPointerUp(PointerEventData eventData)
     {
-        // If the button turns non-interactable while held, this check stops it from scaling back
-        // up, and it stays at 0.9.
-        if (gameObject.GetComponent<Button>().interactable)
-        {
-            transform.DOScale(1f, 0.15f);
-        }
+        // Scales back even if the button turned non-interactable while held.
+        transform.DOScale(1f, 0.15f);
     }
 }

@@ -57,7 +57,8 @@ public class DrillButtController : MonoBehaviour
     /// </summary>
     public void SetShaftManager(ManagerType type, bool active = false)
     {
-        transform.DOKill();
+        // A bot on its way up finishes that move first, so its profit is added and its panel hidden.
+        transform.DOKill(animationState == AnimationState.Up);
         diggingTime = 4f;
         movementSpeedTime = 1;
 
@@ -251,8 +252,12 @@ public class DrillButtController : MonoBehaviour
 
     void Start()
     {
-        anim = new AnimController(AnimManager.instance.drillbutt, GetComponent<MeshFilter>(), 15);
-        SetWaiting();
+        // SetMoving may have made the animator already, for a bot that is moving.
+        if (anim == null)
+        {
+            anim = new AnimController(AnimManager.instance.drillbutt, GetComponent<MeshFilter>(), 15);
+            SetWaiting();
+        }
         // Forces local Z to -10 while keeping X and Y.
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -10);
     }

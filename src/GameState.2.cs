@@ -13,7 +13,7 @@ public class Business {
         TwentyFive = 25,
         Fifty = 50,
         Hundred = 100,
-        TwoHundred = 250,
+        TwoHundred = 200,
         FourHundred = 400,
         EightHundred = 799,
         Maximum = 800,

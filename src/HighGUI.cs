@@ -404,13 +404,12 @@ public class HighGUI : MonoBehaviour {
     }
 
     public void Init() {
-        // Init uses gameController before its null fallback, so gameController must already be
-        // assigned when Init runs.
-        planetController = FindObjectOfType<PlanetController>();
-        UpdateTotalExtractionPerSec();
-
+        // The fallback runs first, since UpdateTotalExtractionPerSec uses gameController.
         if (gameController == null)
             gameController = GetComponent<GameController>();
+
+        planetController = FindObjectOfType<PlanetController>();
+        UpdateTotalExtractionPerSec();
 
         audioSource = FindObjectsOfType<AudioSource>();
     }

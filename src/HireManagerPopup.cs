@@ -127,12 +127,11 @@ public class HireManagerPopup : SimpleAnimatedPopup
 
 		descriptionText.text = "Bonus boost --  plus automates collection of idle cash when the game is " +
 		"closed.";
+		// The video hint goes with the swap offer, so a reused popup hides it for a mine without a boss.
+		watchVideoText.gameObject.SetActive(managerHired);
 		if (managerHired)
 		{
 			descriptionText.text = "Swap the boss out for another terrific boss.";
-			// The video hint is only switched on here, never off, so a reused popup keeps it after
-			// a later no-boss call.
-			watchVideoText.gameObject.SetActive(true);
 		}
 
 		// All three options cost the same; the number and its suffix are split into two text

@@ -37,6 +37,7 @@ public class LaunchPadController : MonoBehaviour
     float launchPadFillerBarMultiplyer = 10f;
 
     int currentUnlockIndex = 10;
+    Coroutine tutorial2;
 
     public delegate void LaunchPadDelegate();
 
@@ -78,9 +79,8 @@ public class LaunchPadController : MonoBehaviour
             launchPadUpgradePanel.SetActive(true);
             launchPadMaxLevelPanel.SetActive(false);
         }
-        // This overrides the panel visibility chosen just above, so at level 1 before the
-        // BuyMaxMine2 tutorial step the panel stays hidden even when the level is below max.
-        launchPadUpgradePanel.SetActive(launchPadLevel > 1 || GameController.Instance.gameState.tutorialStep >= GameController.TutorialStep.BuyMaxMine2);
+        // Below max level, at level 1 before the BuyMaxMine2 tutorial step the panel stays hidden.
+        launchPadUpgradePanel.SetActive(launchPadLevel < DiggerJConstants.Constants.launchPadMaxLevel && (launchPadLevel > 1 || GameController.Instance.gameState.tutorialStep >= GameController.TutorialStep.BuyMaxMine2));
     }
 
     public float LaunchPadFillerBarAmount
@@ -187,9 +187,13 @@ public class LaunchPadController : MonoBehaviour
         // The second hint is hidden first so each call restarts its delay rather than leaving an
         // earlier one visible.
         waitTutorial2.SetActive(false);
+        if (tutorial2 != null)
+        {
+            StopCoroutine(tutorial2);
+        }
         if (show)
         {
-            StartCoroutine(ShowTutorial2());
+            tutorial2 = StartCoroutine(ShowTutorial2());
         }
     }
 

@@ -90,17 +90,13 @@ public class LaunchPadTabController : MonoBehaviour
 		rocketSpeedUpgradeText.text      = NumberUtils.GetNumberString(DiggerJConstants.Constants.rocketWaitTime - (2 * rocketSpeedUpgrade) - (DiggerJConstants.Constants.rocketWaitTime - (2 * rocketSpeed)), false, false, 1000000);
 		upgradeButton.interactable = affordToUpgrade;
 
-		// At max level the upgrade panel and every "+" field are hidden; nothing turns them back
-		// on for a lower level.
-		if (isMaxLevel)
-		{
-			SetMineMaxLevelPanelEnable(true);
-			launchPadCoinUpgradeText.gameObject.SetActive(false);
-			rocketCapacityUpgradeText.gameObject.SetActive(false);
-			TotalTransportUpgradeText.gameObject.SetActive(false);
-			rocketLoadPerSecUpgradeText.gameObject.SetActive(false);
-			rocketSpeedUpgradeText.gameObject.SetActive(false);
-		}
+		// At max level the upgrade panel and every "+" field are hidden; below it they are shown.
+		SetMineMaxLevelPanelEnable(isMaxLevel);
+		launchPadCoinUpgradeText.gameObject.SetActive(!isMaxLevel);
+		rocketCapacityUpgradeText.gameObject.SetActive(!isMaxLevel);
+		TotalTransportUpgradeText.gameObject.SetActive(!isMaxLevel);
+		rocketLoadPerSecUpgradeText.gameObject.SetActive(!isMaxLevel);
+		rocketSpeedUpgradeText.gameObject.SetActive(!isMaxLevel);
 	}
 
 	public void SetLaunchPadTabHandler(LaunchPadTabHandler handler)

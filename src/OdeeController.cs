@@ -170,7 +170,7 @@ public class OdeeController : MonoBehaviour
     {
         // Refreshed each stop so a shaft unlocked mid-trip is included in this round.
         unlockedBusinessesCount = GameController.Instance.GetUnlockedShaftCount();
-        transform.DOShakePosition(1f, new Vector3(1f, 1f, 1f), 1, _odeeExtactsSpeed).OnComplete(() =>
+        transform.DOShakePosition(_odeeExtactsSpeed, new Vector3(1f, 1f, 1f), 1, 1f).OnComplete(() =>
         {
                 if (indexOfBusinessList < unlockedBusinessesCount)
                 {

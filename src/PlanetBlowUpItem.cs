@@ -132,9 +132,10 @@ public class PlanetBlowUpItem : MonoBehaviour
         }
         if(planetState!=PlanetInfo.PlanetState.Unlocked)
         {
-            // Unlike the unlocked branch, this call has no null check, so it throws when nothing
-            // is subscribed.
-            OnPlanetClickedEvent(lockedPlanetClickedResult);
+            if (OnPlanetClickedEvent != null)
+            {
+                OnPlanetClickedEvent(lockedPlanetClickedResult);
+            }
         }
         else
         {

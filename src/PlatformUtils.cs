@@ -300,6 +300,11 @@ public class PlatformUtils : MonoBehaviour
         else if (ev.Contains("HIDDENREWARDED"))
         {
             Debug.Log("Hidden Reward Video  Applovin");
+            // Hidden before the reward was approved: the ad ends as skipped, without the reward.
+            if (showingAdNow)
+            {
+                AdFailed();
+            }
 
             if (gameController.gameState.audioOn)
             {

@@ -148,13 +148,14 @@ public class PopupService : AbstractService {
     public void ShowShopStorePopup(int idleCashMultiplier,int liveCashMultiplier, bool boosts,ShopStorePopup.ShopStoreHandler shopStoreHandler) {
         var popup =Facade.I.Resources.InstantiatePrefab<ShopStorePopup>("Gui/Popups/Menu/ShopStorePopup", null, true);
         popup.InitilizeShop(idleCashMultiplier,liveCashMultiplier, shopStoreHandler);
-        ShowPopup(popup);
-        // Subscribed after ShowPopup. The show event fires once, when a popup finishes animating
-        // in, and then all its handlers are cleared.
+        // Subscribed before ShowPopup, since a popup without an animation fires the show event
+        // within ShowPopup. The event fires once, when a popup finishes animating in, and then all
+        // its handlers are cleared.
         if (boosts)
         {
             PopupShowEvent += ShowBoosters;
         }
+        ShowPopup(popup);
     }
 
      private void ShowBoosters()
@@ -317,7 +318,10 @@ public class PopupService : AbstractService {
             yield return coroutine;
         }
         
-        popupState = PopupState.Showing;
+        // A hide asked for during the animation keeps its Hiding state.
+        if (popupState != PopupState.Hiding) {
+            popupState = PopupState.Showing;
+        }
         if (PopupShowEvent != null) {
             PopupShowEvent();
             // Handlers are one-shot: each subscription applies only to the next popup that

@@ -26,9 +26,11 @@ public class PowerBuilding : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Only backAnim advances each frame; after the first call in Start, the base anim is never
-        // advanced.
+        // Both controllers advance each frame once Start has made them.
         if(anim != null)    
+        {
+            anim.animate();
             backAnim.animate();
+        }
     }
 }

@@ -59,10 +59,10 @@ public class SceneLoader : MonoBehaviour
         if( Time.realtimeSinceStartup - lastTime > .02)
         {
             // The bar creeps up by one per step until 80, so it moves even while the real progress
-            // stays low; past 80 it follows the actual value.
+            // stays low; from 80 it follows the actual value once that is higher, never going back.
             if (pct < 80 && lastPct < 80)
                 lastPct++;
-            else
+            else if (pct > lastPct)
                 lastPct = pct ;
             progressBar.SetFillerSizeAsPercentage(lastPct, false);
 

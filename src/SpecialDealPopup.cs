@@ -61,8 +61,8 @@ public class SpecialDealPopup : SimpleAnimatedPopup
         _title = _product.metadata.localizedTitle;
         buyButtonText.text = _product.metadata.localizedPriceString;
 
-        // This subscribes on every call but unsubscribes only in OnDisable, so calling Initilize
-        // again before a disable adds a second handler.
+        // Removed before it is added, so calling Initilize again keeps one handler and one listener.
+        _iap.IAPManager.OnAIPHandleResult -= IAPHandler;
         _iap.IAPManager.OnAIPHandleResult += IAPHandler;
 
         // A null handler keeps any handler set earlier instead of clearing it.
@@ -71,6 +71,7 @@ public class SpecialDealPopup : SimpleAnimatedPopup
             this.specialDealHandler = handler;
         }
 
+        buyButton.onClick.RemoveListener(OnBuyButtonClicked);
         buyButton.onClick.AddListener(OnBuyButtonClicked);
         
     }

@@ -33,9 +33,10 @@ public class EconomyTests : GameTest
     {
         ReturningPlayer(600);
         Click("Mines/Shaft1/locked/buyBtn2");
-        // Tap both bots as the collector leaves the pad, so both profits wait for its next trip.
-        RunUntil(() => Odee.localPosition.x <= -3399, 10);
-        Run(Step);
+        // Tap both bots as the collector, out from the pad, reaches the first shaft: it passes both
+        // before they have dug, and each stop takes 3 s, so both profits wait for its next trip.
+        Assert.True(RunUntil(() => Odee.localPosition.x <= -3399, 15), "the collector did not reach the pad");
+        Run(2);
         Click("Mines/Shaft0/drillButt");
         Click("Mines/Shaft1/drillButt");
         Assert.True(RunUntil(() => Mine(0).shaftProfit > 0 && Mine(1).shaftProfit > 0, 7));
@@ -48,10 +49,10 @@ public class EconomyTests : GameTest
         Assert.Equal("5", Text("OdeeContainer/Odee/odeeProfitPanel/odeeProfitLabel"));
         Assert.Equal(30, Mine(1).shaftProfit);
 
-        Assert.True(RunUntil(() => Mine(1).shaftProfit == 0, 4), "shaft 2 was not collected");
+        Assert.True(RunUntil(() => Mine(1).shaftProfit == 0, 6), "shaft 2 was not collected");
         Assert.Equal("35", Text("OdeeContainer/Odee/odeeProfitPanel/odeeProfitLabel"));
 
-        Assert.True(RunUntil(() => Game.gameState.launchPadData.launchPadProfit > 0, 4), "nothing reached the pad");
+        Assert.True(RunUntil(() => Game.gameState.launchPadData.launchPadProfit > 0, 5), "nothing reached the pad");
         Assert.Equal(35, Game.gameState.launchPadData.launchPadProfit);
         Assert.Equal("35", Text("LaunchPad/launchPadProfitPanel/launchPadProfitLabel"));
         Assert.False(Shown("OdeeContainer/Odee/odeeProfitPanel"));
@@ -101,6 +102,9 @@ public class EconomyTests : GameTest
         Assert.Equal(Business.BonusLevel.TwentyFive, Mine(0).bonusLevel);
         Assert.Equal((level - 10) * 20f / 3, Bar(0).Value, 2);
         Assert.Equal(2, DrillBots(0));
+        // Without a boss, the bots still wait for a tap.
+        Transform bot = GameObject.Find("Mines/Shaft0/drillButt").transform;
+        Assert.False(RunUntil(() => bot.localPosition.y < 260, 8), "the bots dig without a boss");
 
         // The info popup's upgrade button buys one more and refreshes the popup.
         Click("Mines/Shaft0/unlocked/shaftButton");
@@ -283,6 +287,7 @@ public class EconomyTests : GameTest
         Assert.Equal(2400, pad.baseAmount);
         Assert.Equal(3, pad.rocketSpeed);
         Assert.True(Shown("LaunchPad/launchPadMaxLevelPanel"));
+        Assert.False(Shown("LaunchPad/launchPadUpgradePanel"));
         Assert.False(Host.Click("LaunchPad/launchPadUpgradePanel/upgradeButton"));
     }
 

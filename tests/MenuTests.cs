@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
@@ -100,6 +101,17 @@ public class MenuTests : GameTest
         Assert.Equal(Business.ManagerType.DrillingSpeedBoost, shaft.booster);
         Assert.Equal("1.25  / Sec Idle", Text("GameController/totalExtractionPerSecText"));
 
+        // Ten levels more bring a second bot; the boss is not activated, so no bot digs faster.
+        double cost = Game.getCostForNext(0, 10);
+        Click("GameController/AmountMultiplierButton");
+        Click("Mines/Shaft0/unlocked/buyBtn");
+        Run(1);
+        var digging = new List<object>();
+        foreach (Transform child in GameObject.Find("Mines/Shaft0").transform)
+            if (child.name.StartsWith("drillButt"))
+                digging.Add(typeof(DrillButtController).GetField("diggingTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(child.GetComponent<DrillButtController>()));
+        Assert.Equal(new object[] { 4f, 4f }, digging);
+
         Click("Mines/Shaft0/unlocked/activateBossButton");
         Run(1);
         Assert.InRange(shaft.boosterTime - GameController.UnixTimeNow(), 110, 120);
@@ -116,7 +128,7 @@ public class MenuTests : GameTest
         Click(Hire + "swapButton2");
         Run(1);
         Assert.Equal(Business.ManagerType.MovementSpeedBoost, shaft.booster);
-        Assert.Equal(1e6 + 50 - 100, Game.gameState.totalCash);
+        Assert.Equal(1e6 + 50 - 100 - cost, Game.gameState.totalCash);
 
         // Its boss, tapped, plays the stun of its own clip set.
         Click("Mines/Shaft0/boss2");
@@ -327,6 +339,17 @@ public class MenuTests : GameTest
         Run(0.5);
         Assert.False(Shown(Popups + "MenuAlertPopup(Clone)"));
         Assert.Equal(PopupService.PopupState.Hiding, PopupService.PopupCurrentState);
+
+        // The first is replaced while it grows in; its grow ends while it shrinks out, and a third
+        // comes then: that one replaces the pending second and is shown.
+        Facade.I.Popups.ShowMenuAlertPopup("First", "one");
+        Run(5 * Step);
+        Facade.I.Popups.ShowMenuAlertPopup("Second", "two");
+        Run(2 * Step);
+        Facade.I.Popups.ShowMenuAlertPopup("Third", "three");
+        Run(1);
+        Assert.Equal("three", Text(Popups + "MenuAlertPopup(Clone)/contextText"));
+        Assert.Equal(new[] { "MenuAlertPopup(Clone): Third" }, PopupTitles());
     }
 
     [Fact]

@@ -430,7 +430,7 @@ namespace UnityEngine
                 if (ReferenceEquals(co.owner, owner)) Finish(co);
         }
 
-        private static void Finish(Coroutine co)
+        internal static void Finish(Coroutine co)
         {
             co.done = true;
             coroutines.Remove(co);

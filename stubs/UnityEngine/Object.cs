@@ -221,6 +221,8 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
+        public void StopCoroutine(Coroutine routine) { Engine.Finish(routine); }
+
         /// <summary>Calls the method of that name (any access level) after time seconds of game time.</summary>
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
     }
