@@ -6,12 +6,12 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 2-6 and 9: digging, collecting, launching, mine and launch pad upgrades, unlocking
+/// Digging, collecting, launching, mine and launch pad upgrades, unlocking
 /// shafts; and the rules they rest on (mine costs, buy max, bonus tiers, the pad's numbers).
 /// </summary>
 public class EconomyTests : GameTest
 {
-    #region Jobs
+    #region Play
 
     [Fact]
     public void TappingTheDrillBotDigsTheMineCapacityIntoTheShaft()

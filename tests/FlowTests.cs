@@ -7,7 +7,10 @@ using UnityEngine;
 using VoxelBusters.NativePlugins;
 using Xunit;
 
-/// <summary>Jobs 20-29 played as the player does, and the rules they rest on.</summary>
+/// <summary>
+/// The tutorial, navigation, save and load, test tools, cloud sync, notifications, analytics, sound, scenery and
+/// the planet picker, played as the player does, and the rules they rest on.
+/// </summary>
 public class FlowTests : GameTest
 {
     const string Bot = "Mines/Shaft0/drillButt";
@@ -93,7 +96,7 @@ public class FlowTests : GameTest
 
     #endregion
 
-    #region Jobs
+    #region Play
 
     [Fact]
     public void TutorialStepsAdvanceOnTheirActionsThenTheArrowTutorialRuns()

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 15-19: shop, store, special deal, welcome back and video boost, and the rules of boosters
+/// Shop, store, special deal, welcome back and video boost, and the rules of boosters
 /// and idle earnings that they rest on.
 /// </summary>
 public class ShopTests : GameTest
@@ -249,7 +249,7 @@ public class ShopTests : GameTest
     #region Helpers
 
     /// <summary>
-    /// Closes the Welcome alert and marks the tutorial done (the tutorial's own steps are job 20),
+    /// Closes the Welcome alert and marks the tutorial done (FlowTests plays the tutorial's own steps),
     /// so the menu and boost buttons show; then the special deal comes up, closed unless kept.
     /// </summary>
     void PastTutorial(bool closeDeal = true)
