@@ -99,9 +99,9 @@ public static class Program
 
     static bool Execute(string line)
     {
-        string[] w = line.Split(new[] { ' ' }, 2);
-        string arg = w.Length > 1 ? w[1].Trim() : null;
-        switch (w[0])
+        string[] words = line.Split(new[] { ' ' }, 2);
+        string arg = words.Length > 1 ? words[1].Trim() : null;
+        switch (words[0])
         {
             case "wait":
                 Wait(double.Parse(arg, CultureInfo.InvariantCulture));

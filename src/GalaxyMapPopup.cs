@@ -40,12 +40,12 @@ public class GalaxyMapPopup : SimpleAnimatedPopup
 
     #region PUBLIC_METHODS
     /// <summary>
-    /// planetCashToCollect holds each planet's extraction per second. A locked planet can be
+    /// planetTotalExtractions holds each planet's extraction per second. A locked planet can be
     /// unlocked once the cash held covers its cost; the current planet cannot be launched again.
     /// The collect amount is worked out as PlanetController pays it: only planets idle for more
     /// than 120 seconds count, at their rate times the seconds idle, and the sum is doubled.
     /// </summary>
-    public void Initialize(int currentPlanetId, PlanetInfo.PlanetState[] planetStates, double[] planetCashToCollect, double[] planetStopTimes, double[] planetCosts, double[] earnedSoFar, double[] needToEarn, double[] planetReadyToCollect, string[] planetNames, GalaxyMapHandler galaxyMapHandler)
+    public void Initialize(int currentPlanetId, PlanetInfo.PlanetState[] planetStates, double[] planetTotalExtractions, double[] planetStopTimes, double[] planetCosts, double[] earnedSoFar, double[] needToEarn, double[] planetReadyToCollect, string[] planetNames, GalaxyMapHandler galaxyMapHandler)
     {
         double totalCash = Singleton<GameController>.Instance.gameState.totalCash;
         double now = GameController.UnixTimeNow();
@@ -61,11 +61,11 @@ public class GalaxyMapPopup : SimpleAnimatedPopup
                 double idleCash = 0;
                 if (i != currentPlanetId && idleTime > 120)
                 {
-                    idleCash = idleTime * planetCashToCollect[i];
+                    idleCash = idleTime * planetTotalExtractions[i];
                 }
                 totalToCollect += idleCash;
 
-                planetInfoTexts[i].text = NumberUtils.GetNumberString(planetCashToCollect[i]) + "/s  Idle cash: " + NumberUtils.GetNumberString(idleCash);
+                planetInfoTexts[i].text = NumberUtils.GetNumberString(planetTotalExtractions[i]) + "/s  Idle cash: " + NumberUtils.GetNumberString(idleCash);
                 planetButtonTexts[i].text = (i == currentPlanetId) ? "Current" : "Launch";
                 planetButtons[i].interactable = i != currentPlanetId;
             }

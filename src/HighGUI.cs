@@ -288,7 +288,7 @@ public class HighGUI : MonoBehaviour {
         PlanetInfo.PlanetState[] planetStates = planetController.GetPlanetStates();
         Sprite[] planetSprites = planetController.GetPlanetSprites();
         string[] planetNames = planetController.GetPlanetNames();
-        double[] planetCostTexts = planetController.GetPlanetsTotalExtractions();
+        double[] planetTotalExtractions = planetController.GetPlanetsTotalExtractions();
         double[] planetBlowUpCosts = planetController.GetPlanetBlowUpCosts();
         int[] multiplierIndexBefore = planetController.GetPlanetIndexMultiplierBefore();
         int[] multiplierIndexAfter = planetController.GetPlanetIndexMultiplierAfter();
@@ -296,7 +296,7 @@ public class HighGUI : MonoBehaviour {
         // Affordability is worked out from the cash held at the moment the popup opens. It is not
         // refreshed while the popup is shown.
         bool[] canAfford = planetController.GetPlanetAffordToBlowUp(gameController.gameState.totalCash);
-        Facade.I.Popups.ShowBlowUpPopup(planetStates, planetSprites, planetNames, planetCostTexts, planetBlowUpCosts, multiplierIndexBefore, multiplierIndexAfter, canAfford, blownUpAtMax,
+        Facade.I.Popups.ShowBlowUpPopup(planetStates, planetSprites, planetNames, planetTotalExtractions, planetBlowUpCosts, multiplierIndexBefore, multiplierIndexAfter, canAfford, blownUpAtMax,
             new BlowUpPopup.BlowUpHandler((result) => {
                 // A non-negative result is a planet index to blow up. Any negative result sends
                 // the player on to the galaxy map instead.
@@ -748,15 +748,15 @@ public class HighGUI : MonoBehaviour {
         string tsuffix = NumberUtils.GetNumberString(tempCash, false, true);
         totalText.text = tsuffix;
 
-        string tsuffix2 = NumberUtils.GetNumberString(tempCash, true, false);
+        string cashSuffix = NumberUtils.GetNumberString(tempCash, true, false);
         diamondText.text = gameController.gameState.totalCoin.ToString("n0");
 
         // The suffix text is cut to at most 10 characters to fit its label.
-        if (tsuffix2.Length>10) {
-            tsuffix2 = tsuffix2.Substring(0, 10);
+        if (cashSuffix.Length>10) {
+            cashSuffix = cashSuffix.Substring(0, 10);
         }
 
-        totalTextSuffix.text = tsuffix2;
+        totalTextSuffix.text = cashSuffix;
     }
 
     /// <summary>

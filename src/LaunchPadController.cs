@@ -216,13 +216,13 @@ public class LaunchPadController : MonoBehaviour
             return fillerAmount;
         }
         
-        foreach (var intArr in DiggerJConstants.Constants.launchPadBonusLevelAmounts)
+        foreach (var band in DiggerJConstants.Constants.launchPadBonusLevelAmounts)
         {
-            if (currentLevel >= intArr.Value[0] && currentLevel < intArr.Value[1])
+            if (currentLevel >= band.Value[0] && currentLevel < band.Value[1])
             {
-                currentUnlockIndex = intArr.Value[1];
-                previousIndex = intArr.Value[0];
-                fillerAmount = DiggerJConstants.Constants.launchPadBonusLevelfillerAmounts[intArr.Key];
+                currentUnlockIndex = band.Value[1];
+                previousIndex = band.Value[0];
+                fillerAmount = DiggerJConstants.Constants.launchPadBonusLevelfillerAmounts[band.Key];
             }
         }
         return fillerAmount;

@@ -48,13 +48,13 @@ public class PlanetBlowUpItem : MonoBehaviour
 
     private PlanetInfo.PlanetState planetState;
 
-    public void Initialize(int planetId, PlanetInfo.PlanetState planetState, Sprite planetImage, string planetName, double idleCashText, double blowUpCost, int incomeMultiplierBefore, int incomeMultiplierAfter, bool affordToBlowUp, bool blowedUpMax)
+    public void Initialize(int planetId, PlanetInfo.PlanetState planetState, Sprite planetSprite, string planetName, double idleCashAmount, double blowUpCost, int incomeMultiplierBefore, int incomeMultiplierAfter, bool affordToBlowUp, bool blowedUpMax)
     {
         this.planetId = planetId;
 
-        this.planetImage.sprite = planetImage;
+        this.planetImage.sprite = planetSprite;
         this.planetNameText.text = planetName;
-        this.idleCashText.text = NumberUtils.GetNumberString(idleCashText) + "/s";
+        this.idleCashText.text = NumberUtils.GetNumberString(idleCashAmount) + "/s";
         this.incomeMultiplierText.text = "Multiplier: " + incomeMultiplierBefore + "x";
         this.blowUpCost = blowUpCost;
         this.incomeMultiplierBefore = incomeMultiplierBefore;

@@ -171,13 +171,13 @@ public class PlanetController : MonoBehaviour
     }
 
     public double[] GetPlanetCostTexts() {
-        double[] planetTextExtractions = new double[5];
+        double[] planetUnlockCosts = new double[5];
 
-        for (int i = 0; i < planetTextExtractions.Length; i++) {
+        for (int i = 0; i < planetUnlockCosts.Length; i++) {
             PlanetInfo planet = _planets[i];
-            planetTextExtractions[i] = planet.planetUnlockCost;
+            planetUnlockCosts[i] = planet.planetUnlockCost;
         }
-        return planetTextExtractions;
+        return planetUnlockCosts;
     }
 
     public double[] GetPlanetEarnedSoFar() {

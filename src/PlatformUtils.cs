@@ -420,14 +420,14 @@ public class PlatformUtils : MonoBehaviour
         if (num > 1000000)
         {
             double dLeft = System.Math.Floor(System.Math.Log10(System.Math.Floor(num)) + 1);
-            string sksd = System.Math.Round(num, 0).ToString("F0");
+            string digits = System.Math.Round(num, 0).ToString("F0");
 
-            string sRight = sksd.ToString().Substring(0,
+            string sRight = digits.ToString().Substring(0,
                 3);
-            string wall = dLeft + sRight;
+            string encoded = dLeft + sRight;
 
-            Debug.Log("pre: " + dLeft + " post: " + sRight + " .. " + wall);
-            return Convert.ToInt64(wall);
+            Debug.Log("pre: " + dLeft + " post: " + sRight + " .. " + encoded);
+            return Convert.ToInt64(encoded);
         }
         else
         {
@@ -571,11 +571,11 @@ public class PlatformUtils : MonoBehaviour
         var request = new GetPlayerStatisticsRequest { };
         PlayFabClientAPI.GetPlayerStatistics(request, (result) =>
         {
-            int rbit = 0;
+            int serverDataVersion = 0;
             foreach (var eachStat in result.Statistics)
             {
                 if (eachStat.StatisticName == "DataVersion")
-                    rbit = eachStat.Value;
+                    serverDataVersion = eachStat.Value;
                 if (eachStat.StatisticName == "Reset")
                 {
                     if (eachStat.Value > 0)
@@ -589,8 +589,8 @@ public class PlatformUtils : MonoBehaviour
                 }
             }
 
-            if (rbit > dataVersion)
-                dataVersion = rbit;
+            if (serverDataVersion > dataVersion)
+                dataVersion = serverDataVersion;
 
         },
         (error) =>
@@ -618,7 +618,7 @@ public class PlatformUtils : MonoBehaviour
         var request = new GetPlayerStatisticsRequest { };
         PlayFabClientAPI.GetPlayerStatistics(request, (result) =>
         {
-            int rbit = 0;
+            int serverDataVersion = 0;
             foreach (var eachStat in result.Statistics)
             { if (eachStat.StatisticName == "Reset")
                 {
@@ -632,20 +632,20 @@ public class PlatformUtils : MonoBehaviour
                     }
                 }
                 if (eachStat.StatisticName == "DataVersion")
-                    rbit = eachStat.Value;
+                    serverDataVersion = eachStat.Value;
             }
             Debug.Log("Here Once");
-            if (rbit > dataVersion)
+            if (serverDataVersion > dataVersion)
             {
-                Debug.Log("New Version DATA" + rbit);
-                dataVersion = rbit;
+                Debug.Log("New Version DATA" + serverDataVersion);
+                dataVersion = serverDataVersion;
                 // WE ALREADY KNOW GAME STATE SO WE ARE NOT GOING TO LOAD IT FROM TABLE
                 return;
             }
 
-            if (rbit == 0)
+            if (serverDataVersion == 0)
             {
-                Debug.Log("Got Version " + rbit);
+                Debug.Log("Got Version " + serverDataVersion);
                 SetStatsPF(0, true, false);
             }
 
@@ -719,8 +719,8 @@ public class PlatformUtils : MonoBehaviour
 
     public void SetStatsPF(float totalSpentAmt, bool setVersion, bool updateReset = false)
     {
-        bool totalSpent = totalSpentAmt > 0;
-        int iamt = (int)(totalSpentAmt * 100);
+        bool hasSpent = totalSpentAmt > 0;
+        int totalSpentCents = (int)(totalSpentAmt * 100);
 
         var request = new GetPlayerStatisticsRequest { };
         PlayFabClientAPI.GetPlayerStatistics(request, (result) =>
@@ -729,15 +729,15 @@ public class PlatformUtils : MonoBehaviour
             {
                 if (eachStat.StatisticName == "TotalSpent")
                 {
-                    iamt += eachStat.Value;
+                    totalSpentCents += eachStat.Value;
                 }
             }
             StatisticUpdate stat = null;
-            if (totalSpent)
+            if (hasSpent)
             {
                 stat = new StatisticUpdate
                 {
-                    StatisticName = "TotalSpent", Value = iamt
+                    StatisticName = "TotalSpent", Value = totalSpentCents
                 };
             }
 

@@ -212,9 +212,9 @@ public class PopupService : AbstractService {
          }
      }
      
-     public void ShowGalaxyMapPopup(int currentPlanetId, PlanetInfo.PlanetState[] planetStates, double[] planetCashToCollect, double[] planetStopTimes, double[] planetCosts, double[] earnedSoFar, double[] needToEarn, double[] planetReadyToCollect, string[] planetNames,GalaxyMapPopup.GalaxyMapHandler galaxyMapHandler) {
+     public void ShowGalaxyMapPopup(int currentPlanetId, PlanetInfo.PlanetState[] planetStates, double[] planetTotalExtractions, double[] planetStopTimes, double[] planetCosts, double[] earnedSoFar, double[] needToEarn, double[] planetReadyToCollect, string[] planetNames,GalaxyMapPopup.GalaxyMapHandler galaxyMapHandler) {
          var popup = Facade.I.Resources.InstantiatePrefab<GalaxyMapPopup>("Gui/Popups/Menu/GalaxyMapPopup", null, true);
-         popup.Initialize(currentPlanetId,planetStates, planetCashToCollect, planetStopTimes, planetCosts, earnedSoFar, needToEarn, planetReadyToCollect, planetNames, galaxyMapHandler);
+         popup.Initialize(currentPlanetId,planetStates, planetTotalExtractions, planetStopTimes, planetCosts, earnedSoFar, needToEarn, planetReadyToCollect, planetNames, galaxyMapHandler);
          ShowPopup(popup);
      }
      

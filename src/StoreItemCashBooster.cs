@@ -36,20 +36,20 @@ public class StoreItemCashBooster : MonoBehaviour
         priceText.text = price.ToString();
         _title = incomeMultiplier + "x Income All Mines";
         incomeMultiplierText.text = _title;
-        string incomeDurationString = string.Empty;
+        string pluralSuffix = string.Empty;
       
 
         // The plural "s" follows incomeDuration only. For example, 1 gives "1 Hour" and 2 gives "2
         // Hours".
         if (incomeDuration > 1)
         {
-            incomeDurationString = "s";
+            pluralSuffix = "s";
         }
 
         // Only a time strictly longer than dayInSeconds is labelled in days; exactly one day shows
         // as hours.
-        string daySuffix = (timeInSeconds > DiggerJConstants.Constants.dayInSeconds) ? (" Day" + incomeDurationString) : (" Hour" + incomeDurationString);
-        incomeDurationText.text = incomeDuration + daySuffix;
+        string unitSuffix = (timeInSeconds > DiggerJConstants.Constants.dayInSeconds) ? (" Day" + pluralSuffix) : (" Hour" + pluralSuffix);
+        incomeDurationText.text = incomeDuration + unitSuffix;
         _shopStorePopup = FindObjectOfType<ShopStorePopup>();
     }
 
@@ -62,9 +62,9 @@ public class StoreItemCashBooster : MonoBehaviour
         {
             // Adding a GraphicRaycaster also adds the Canvas it requires, which the next lines
             // configure.
-            var gResult = gameObject.AddComponent<GraphicRaycaster>();
-            gResult.GetComponent<Canvas>().overrideSorting = true;
-            gResult.GetComponent<Canvas>().sortingLayerName = "Tutorial";
+            var raycaster = gameObject.AddComponent<GraphicRaycaster>();
+            raycaster.GetComponent<Canvas>().overrideSorting = true;
+            raycaster.GetComponent<Canvas>().sortingLayerName = "Tutorial";
         }
     }
 
