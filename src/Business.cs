@@ -67,14 +67,12 @@ public class Business {
     public string Serialize() {
         // Numbers, bools and the DateTime are written with culture-dependent ToString, and they
         // are parsed back with the current culture. Both ends need the same culture settings.
-        string stringToSave =
+        return
             id + ";" + name + ";" + baseAmount + ";" + upgradeAmount + ";" + profitPerCycle + ";" +
             costPerCycle + ";" + automatic + ";" + discount + ";" + cooldownTime + ";" +
             currentTime + ";" + coeffecient + ";" + lastBonusAmount + ";" + nextBonusIndex + ";" + numCanAfford + ";" +
             costForNext + ";" + coin + ";" + miners + ";" + walkSpeed + ";" + mineSpeedPerSec + ";" + capacity + ";" + shaftProfit + ";" +
             shaftManagerOn + ";" + shaftManagerCost + ";" + boostEndTime + ";" + booster + ";" + boosterTime + ";" + bonusLevel;
-
-        return stringToSave;
     }
     public void Deserialize(string s) {
         // The name and id must not contain ';', because it would shift every field after it. Too
@@ -134,12 +132,10 @@ public class LaunchPadData {
     /// Deserialize.
     /// </summary>
     public string Serialize() {
-        string stringToSave =
+        return
             baseAmount + ";" + numCanAfford + ";" + coefficient + ";" + launchPadProfit + ";" +
             rocketProfit + ";" + launchPadCost + ";" + rocketLoadPerSec + ";" + rocketCapacity + ";" + rocketCapacityCoefficient + ";" +
             rocketCount + ";" + rocketSpeed + ";" + coin;
-
-        return stringToSave;
     }
     public void Deserialize(string s) {
         // The field order must match Serialize exactly. A shorter string throws, and extra fields

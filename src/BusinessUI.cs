@@ -1343,9 +1343,7 @@ public class BusinessUI: MonoBehaviour
     {
         // Percentage of the full unlock duration still remaining for this mine index; the
         // constants table must have an entry for every myIndex that can be a special mine.
-        double percentage = (100 * _planetController.CurrentPlanet.businessConfig[myIndex].specialMineUnlockTimeLeft) / DiggerJConstants.Constants.specialMinesUnlockTime[myIndex];
-
-        return percentage;
+        return (100 * _planetController.CurrentPlanet.businessConfig[myIndex].specialMineUnlockTimeLeft) / DiggerJConstants.Constants.specialMinesUnlockTime[myIndex];
     }
 
     private int GetCoinCountToBuySpecialMine()

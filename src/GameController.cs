@@ -1328,7 +1328,7 @@ public partial class GameController : Singleton<GameController>
     /// </summary>
     private void UpdateBottomButtons()
     {
-        if (viewIndex < 0 || (int)gameState.tutorialStep <= (int)TutorialStep.Next_Mine)
+        if (viewIndex < 0 || gameState.tutorialStep <= TutorialStep.Next_Mine)
         {
             bottomUI.FirstMine();
         }

@@ -439,9 +439,7 @@ public class HighGUI : MonoBehaviour {
     }
 
     public bool ShowingFullPopup() {
-        bool shopping = false;
-
-        return shopping;
+        return false;
     }
 
     public void ShowConfirmSmall(string title, string msg, ConfirmDelegate confirmYes, bool yesno) {
@@ -745,8 +743,7 @@ public class HighGUI : MonoBehaviour {
         else
             tempCash = gameController.gameState.totalCash;
 
-        string tsuffix = NumberUtils.GetNumberString(tempCash, false, true);
-        totalText.text = tsuffix;
+        totalText.text = NumberUtils.GetNumberString(tempCash, false, true);
 
         string cashSuffix = NumberUtils.GetNumberString(tempCash, true, false);
         diamondText.text = gameController.gameState.totalCoin.ToString("n0");

@@ -56,9 +56,6 @@ public class LaunchPadTabController : MonoBehaviour
 
 	public void Initialize(double levelCost, float fillerBarAmount, int bonusCoin, int baseAmount, int upgradeAmount, double rocketCapacity, double rocketCapacityUpgrade, double totalTransport, double totalTransportUpgrade, double rocketLoadPerSec, double rocketLoadPerSecUpgrade, double rocketSpeed, double rocketSpeedUpgrade, bool affordToUpgrade, bool isMaxLevel)
 	{
-		// Divisor of 1, so the speed text shows the wait time unchanged.
-		int value = 1;
-
 		launchPadLevelUpgradeCostText.text = NumberUtils.GetNumberString(levelCost, false, true, 1000);
 		launchLevelUpgradeCostSuffixText.text = NumberUtils.GetNumberString(levelCost, true, false, 1000);
 		// The suffix field is hidden when the value needs no suffix.
@@ -74,7 +71,7 @@ public class LaunchPadTabController : MonoBehaviour
 		launchPadCoinUpgradeText.text = "+ " + bonusCoin;
         launchPadLeveText.text = "Level " + baseAmount;
 		launchPadUpgradeAmountText.text = upgradeAmount.ToString();
-		rocketCapacityText.text = NumberUtils.GetNumberString(rocketCapacity, false, false, 1000000) + string.Empty;
+		rocketCapacityText.text = NumberUtils.GetNumberString(rocketCapacity, false, false, 1000000);
 		// Capacity, load rate and speed show the difference between next and current level; total
 		// transport shows the upgrade value as given.
 		rocketCapacityUpgradeText.text   = "+ " + NumberUtils.GetNumberString(rocketCapacityUpgrade - rocketCapacity, false, false, 1000000);
@@ -84,7 +81,7 @@ public class LaunchPadTabController : MonoBehaviour
 		rocketLoadPerSecUpgradeText.text = "+ " + NumberUtils.GetNumberString(rocketLoadPerSecUpgrade - rocketLoadPerSec, false, false, 1000000);
 		// Shown time is the wait time minus twice the speed; e.g. a wait of 10 and speed 2 gives
 		// 6.
-		rocketSpeedText.text             = NumberUtils.GetNumberString((DiggerJConstants.Constants.rocketWaitTime - (2 * rocketSpeed)) / value, false, false, 1000000);
+		rocketSpeedText.text             = NumberUtils.GetNumberString(DiggerJConstants.Constants.rocketWaitTime - (2 * rocketSpeed), false, false, 1000000);
 		// Next-level time minus current time, so a faster rocket shows a negative change; e.g.
 		// speeds 2 and 2.5 with a wait of 10 give 5 - 6 = -1.
 		rocketSpeedUpgradeText.text      = NumberUtils.GetNumberString(DiggerJConstants.Constants.rocketWaitTime - (2 * rocketSpeedUpgrade) - (DiggerJConstants.Constants.rocketWaitTime - (2 * rocketSpeed)), false, false, 1000000);

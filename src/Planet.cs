@@ -67,8 +67,7 @@ public class Planet : MonoBehaviour
     {
         // storeItemWithTimes entries hold the booster duration at index 1, and the last value
         // picks the multiplier type.
-        var type = new PlanetInfo.PlanetBooster(CheckBoosterType(id), DiggerJConstants.Constants.storeItemWithTimes[(State.StoreItem)id][1]);
-        return type;
+        return new PlanetInfo.PlanetBooster(CheckBoosterType(id), DiggerJConstants.Constants.storeItemWithTimes[(State.StoreItem)id][1]);
 
     }
 

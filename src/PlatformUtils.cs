@@ -422,7 +422,7 @@ public class PlatformUtils : MonoBehaviour
             double dLeft = System.Math.Floor(System.Math.Log10(System.Math.Floor(num)) + 1);
             string digits = System.Math.Round(num, 0).ToString("F0");
 
-            string sRight = digits.ToString().Substring(0,
+            string sRight = digits.Substring(0,
                 3);
             string encoded = dLeft + sRight;
 
@@ -651,12 +651,10 @@ public class PlatformUtils : MonoBehaviour
 
             Debug.Log("Set user data - paused " + gameController.paused);
 
-            Dictionary<string, string> data = null;
             string msgJSON = JsonUtility.ToJson(gameController.gameState);
             string key = "Maingame";
-            Dictionary<string, string> dict = new Dictionary<string, string>();
-            dict.Add(key, msgJSON);
-            data = dict;
+            Dictionary<string, string> data = new Dictionary<string, string>();
+            data.Add(key, msgJSON);
 
             Debug.Log("Forced local save PF UpdateUserDataR");
 

@@ -99,23 +99,17 @@ public class ShopTabController : MonoBehaviour
 
     private void AddItem(int coinAmount, float price)
     {
-        ShopItem shopItem = CreateShopItem(coinAmount, price);
-
-        shopItemList.Add(shopItem);
+        shopItemList.Add(CreateShopItem(coinAmount, price));
     }
 
     private void AddItem(string productID, string price, string title, float payoutQuantity, IAPController iap)
     {
-        ShopItem shopItem = CreateShopItem(productID, price, title, payoutQuantity, iap);
-
-        shopItemList.Add(shopItem);
+        shopItemList.Add(CreateShopItem(productID, price, title, payoutQuantity, iap));
     }
 
     private void AddItem(Product product, IAPController iap)
     {
-        ShopItem shopItem = CreateShopItem(product, iap);
-
-        shopItemList.Add(shopItem);
+        shopItemList.Add(CreateShopItem(product, iap));
     }
 
     private ShopItem CreateShopItem(int coinAmount, float price)

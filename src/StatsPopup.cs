@@ -139,9 +139,7 @@ public class StatsPopup : SimpleAnimatedPopup
 
     private void AddItem(int id, double amount)
     {
-        MineStatItem mineStatItem = CreateStatItem(id, amount);
-
-        mineStatItemList.Add(mineStatItem);
+        mineStatItemList.Add(CreateStatItem(id, amount));
     }
 
     private MineStatItem CreateStatItem(int id, double amount)

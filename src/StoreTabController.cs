@@ -73,14 +73,12 @@ public class StoreTabController : MonoBehaviour
 
     void AddItem(int id , int price , int dayInSeconds , double idleCash)
     {
-        var item = CreateItem(id, price, dayInSeconds, idleCash);
-        storeItemList.Add(item);
+        storeItemList.Add(CreateItem(id, price, dayInSeconds, idleCash));
     }
 
     void AddBoostItem(int id , int price , int timeInSeconds , int incomeDuration,int incomeMultiplier)
     {
-        var cashboosterItem = CreatBoosterItem(id, price, timeInSeconds, incomeDuration, incomeMultiplier);
-        cashBoostersItemList.Add(cashboosterItem);
+        cashBoostersItemList.Add(CreatBoosterItem(id, price, timeInSeconds, incomeDuration, incomeMultiplier));
     }
 
     StoreItem CreateItem(int id ,int price, int dayInSeconds , double idleCash)

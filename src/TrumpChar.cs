@@ -51,9 +51,9 @@ public class TrumpChar : MonoBehaviour
         body = gameObject.GetComponent<Rigidbody2D>();
 	    bodyGravity = body.gravityScale;
 	    // FindBone returns null for an unknown name, and CraneNeck would then throw every frame.
-	    neck = (Spine.Bone)animation.skeleton.FindBone("neck");
-	    leftShoulder = (Spine.Bone)animation.skeleton.FindBone("arm_upper_far");
-	    rightShoulder = (Spine.Bone)animation.skeleton.FindBone("arm_upper_near");
+	    neck = animation.skeleton.FindBone("neck");
+	    leftShoulder = animation.skeleton.FindBone("arm_upper_far");
+	    rightShoulder = animation.skeleton.FindBone("arm_upper_near");
 	    // Runs after animations are applied each frame, so the rotations added in CraneNeck sit on
 	    // top of the animated pose.
 	    animation.UpdateLocal += HandleUpdateLocal;
@@ -65,8 +65,7 @@ public class TrumpChar : MonoBehaviour
 	/// </summary>
 	IEnumerator LookUp()
 	{
-		int ran = Random.Range(5, 10);
-		yield return new WaitForSeconds(ran);
+		yield return new WaitForSeconds(Random.Range(5, 10));
 		angle = 20f;
 		offset = 82f;
 		StartCoroutine(LookDown());
@@ -74,8 +73,7 @@ public class TrumpChar : MonoBehaviour
 
 	IEnumerator LookDown()
 	{
-		int ran = Random.Range(5, 10);
-		yield return new WaitForSeconds(ran);
+		yield return new WaitForSeconds(Random.Range(5, 10));
 		angle = -15f;
 		offset = -78f;
 		StartCoroutine(LookUp());
@@ -189,22 +187,19 @@ public class TrumpChar : MonoBehaviour
     IEnumerator IdleTired()
     {
         // The float overload includes both ends, giving a wait of 3 to 15 seconds.
-        float idle1 = Random.Range(3, 15f);
-        yield return new WaitForSeconds(idle1);
+        yield return new WaitForSeconds(Random.Range(3, 15f));
         currentState = PlayerStates.idleTired;
     }
 
 	IEnumerator Run()
 	{
-		float idle1 = Random.Range(3, 15f);
-		yield return new WaitForSeconds(idle1);
+		yield return new WaitForSeconds(Random.Range(3, 15f));
 		currentState = PlayerStates.idle;
 	}
 
     IEnumerator IdleRegular()
     {
-        float idle1 = Random.Range(2, 7f);
-        yield return new WaitForSeconds(idle1);
+        yield return new WaitForSeconds(Random.Range(2, 7f));
         
         currentState = PlayerStates.idle;
         // The flag ensures only one look-up/look-down cycle is ever started.

@@ -91,7 +91,6 @@ public abstract class GameTest : IDisposable
         Host.Reset();
         Console.SetOut(console);
         try { Directory.Delete(saveDir, true); } catch (IOException) { }
-        string output = log.ToString();
-        Assert.DoesNotContain("Exception", output);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 }
