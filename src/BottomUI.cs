@@ -87,9 +87,9 @@ public class BottomUI : MonoBehaviour
 
     public void FirstMine()
     {
-        // Past tutorial step 6 every button is turned on first, and then previous and launchpad
+        // Past the Next_Mine tutorial step every button is turned on first, and then previous and launchpad
         // are hidden again, because this is the first mine.
-        if (((int)Singleton<GameController>.Instance.gameState.tutorialStep) > 6)
+        if (Singleton<GameController>.Instance.gameState.tutorialStep > GameController.TutorialStep.Next_Mine)
         {
             MiddleMine();
         }

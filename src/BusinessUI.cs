@@ -1437,8 +1437,8 @@ public class BusinessUI: MonoBehaviour
         _planetController.CurrentPlanet.businessConfig[myIndex].specialMineUnlockTimeLeft --;
         _planetController.CurrentPlanet.businessConfig[myIndex].unlockStartTime = GameController.UnixTimeNow();
 
-        // At a day (86400 seconds) or more the label uses the other TimeFormat layout.
-        if (_planetController.CurrentPlanet.businessConfig[myIndex].specialMineUnlockTimeLeft >= 86400f)
+        // At a day or more the label uses the other TimeFormat layout.
+        if (_planetController.CurrentPlanet.businessConfig[myIndex].specialMineUnlockTimeLeft >= DiggerJConstants.Constants.dayInSeconds)
         {
             timeLeftToUnlockText.text = NumberUtils.TimeFormat(_planetController.CurrentPlanet.businessConfig[myIndex].specialMineUnlockTimeLeft, true, false);
         }
@@ -1557,7 +1557,7 @@ public class BusinessUI: MonoBehaviour
     {
         // The boss button is lifted above the overlay only for shaft 1 during the early tutorial
         // steps.
-        if(myIndex == 0 && ((int)gameController.gameState.tutorialStep <= 8))
+        if(myIndex == 0 && (gameController.gameState.tutorialStep <= GameController.TutorialStep.BuyMaxMine2))
         {
             if(setlayer)
             {

@@ -21,8 +21,8 @@ public partial class GameController : Singleton<GameController>
     public static bool LANDSCAPE = false;
 
     /// <summary>
-    /// Steps in play order; a new save starts at Welcome (0). BottomUI, BusinessUI and
-    /// LaunchPadController compare the int values, so the order must not change.
+    /// Steps in play order; a new save starts at Welcome (0). BottomUI, BusinessUI, HighGUI and
+    /// LaunchPadController compare steps by their order, so the order must not change.
     /// </summary>
     public enum TutorialStep
     {

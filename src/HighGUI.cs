@@ -238,7 +238,7 @@ public class HighGUI : MonoBehaviour {
         gameController.platformUtils.PlayVideoAd(new PlatformUtils.AdsResultHandler((result) => {
             if (result) {
                 Debug.Log("Worked!");
-                gameController.BuyBooster(2);
+                gameController.BuyBooster((int)State.StoreItem.VideoBoost);
                 Facade.I.Popups.ShowAlertPopup("Easy money for geniuses like us.", new AlertPopup.AlertPopupHandler((result3) => { }), "WAY TO GO!", null, 2);
             }
         }), "Boost Mine Main");

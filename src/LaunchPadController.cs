@@ -116,8 +116,8 @@ public class LaunchPadController : MonoBehaviour
             }
             fillerBarAmount = fillerLevel;
             amountBar.SetFillerSizeAsPercentage(fillerLevel);
-            // At 2400 or more the bar is pinned full regardless of the computed fill.
-            if (amountHas >= 2400)
+            // At the max level or more the bar is pinned full regardless of the computed fill.
+            if (amountHas >= DiggerJConstants.Constants.launchPadMaxLevel)
             {
                 amountBar.SetFillerSizeAsPercentage(100);
                 return fillerBarAmount;

@@ -69,8 +69,8 @@ public static class NumberUtils
             seconds = 0;
         }
         long total = (long)Math.Floor(seconds);
-        long days = total / 86400;
-        long hours = (total % 86400) / 3600;
+        long days = total / DiggerJConstants.Constants.dayInSeconds;
+        long hours = (total % DiggerJConstants.Constants.dayInSeconds) / 3600;
         long minutes = (total % 3600) / 60;
         long secs = total % 60;
 

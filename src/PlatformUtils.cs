@@ -133,7 +133,7 @@ public class PlatformUtils : MonoBehaviour
             NPBinding.NotificationService.ClearNotifications();
             ppi.id6 = ScheduleLocalNotification(CreateNotification("We're just getting started!", 14400, eNotificationRepeatInterval.NONE));
             ppi.id1 = ScheduleLocalNotification(
-                CreateNotification("So much CASH!!! So much winning!", 86400, eNotificationRepeatInterval.NONE));
+                CreateNotification("So much CASH!!! So much winning!", DiggerJConstants.Constants.dayInSeconds, eNotificationRepeatInterval.NONE));
             ppi.id2 = ScheduleLocalNotification(
                 CreateNotification("So much money it's ridiculous.", 259200, eNotificationRepeatInterval.NONE));
             ppi.id3 = ScheduleLocalNotification(
