@@ -1,9 +1,5 @@
-// Stand-in for the PlayFab client SDK's request and result models (PlayFab.ClientModels, PlayFab.Internal): the members PlatformUtils uses.
+// Stand-in for the PlayFab client SDK's request and result models (PlayFab.ClientModels): the members PlatformUtils uses.
 using System.Collections.Generic;
-
-namespace PlayFab.Internal
-{
-}
 
 namespace PlayFab.ClientModels
 {

@@ -5,14 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace VoxelBusters.RuntimeSerialization
-{
-}
-
-namespace VoxelBusters.NativePlugins.UnitySampleCode
-{
-}
-
 namespace VoxelBusters.Utility
 {
     /// <summary>Target of the game's `using Utility = VoxelBusters.Utility.Utility;`.</summary>
